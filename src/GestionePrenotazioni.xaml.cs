@@ -1,0 +1,28 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Garvonia.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GestionePrenotazioni : ContentPage
+    {
+        public GestionePrenotazioni()
+        {
+            InitializeComponent();
+            NuovaPrenotazioneDaGestionePrenotazioni.IsEnabled = true;
+        }
+        private void NuovaPrenotazioneDaGestionePrenotazioni_Tapped(object sender, EventArgs e)
+        {
+            // Nothing here re-enables it; only a new page instance does.
+            this.NuovaPrenotazioneDaGestionePrenotazioni.IsEnabled = false;
+        }
+        protected override bool OnBackButtonPressed()
+        {
+            (this.BindingContext as ViewModels.GestionePrenotazioniViewModel).GoBack();
+            // Returning true marks the back press as handled, so Xamarin.Forms does not also pop
+            // the page; GoBack does the navigation.
+            return true;
+        }
+    }
+}

@@ -3,6 +3,7 @@ using Garvonia.Helpers;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using Lottie.Forms;
+using Prism.Mvvm;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,6 +12,12 @@ namespace Garvonia.Views
 {
 	public partial class About : ContentPage
 	{
+		public About()
+		{
+			InitializeComponent();
+			ViewModelLocator.SetAutowireViewModel(this, true);
+		}
+
 		/// <summary>
 		/// Builds the page in code; every binding path resolves against the page's BindingContext.
 		/// </summary>
@@ -274,6 +281,59 @@ namespace Garvonia.Views
 
 			rootGrid.Children.Add(layoutGrid);
 			Content = rootGrid;
+		}
+
+		private sealed class k
+		{
+			internal object[] parentValues;
+			internal About root;
+
+			/// <summary>
+			/// One member of the staff: the name, and the role under it.
+			/// </summary>
+			internal object LoadDataTemplate()
+			{
+				var resources = Application.Current.Resources;
+				var nameLabel = new Label
+				{
+					FontFamily = (string)resources["HelveticaNeue"],
+					FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
+					TextColor = (Color)resources["ColoreTesto"]
+				};
+				nameLabel.SetBinding(Label.TextProperty, "Nome");
+				var roleLabel = new Label
+				{
+					FontFamily = (string)resources["HelveticaNeue"],
+					FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
+					TextColor = (Color)resources["Giallo"]
+				};
+				roleLabel.SetBinding(Label.TextProperty, "Ruolo");
+				return new StackLayout { Spacing = 0, Margin = new Thickness(0, 0, 0, 10), Children = { nameLabel, roleLabel } };
+			}
+		}
+
+		private sealed class l
+		{
+			internal object[] parentValues;
+			internal About root;
+
+			/// <summary>
+			/// One credit line, aligned right under the thanks.
+			/// </summary>
+			internal object LoadDataTemplate()
+			{
+				var resources = Application.Current.Resources;
+				var creditLabel = new Label
+				{
+					Margin = new Thickness(0, 5, 0, 0),
+					HorizontalTextAlignment = TextAlignment.End,
+					FontFamily = (string)resources["HelveticaNeue"],
+					FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
+					TextColor = (Color)resources["ColoreTesto"]
+				};
+				creditLabel.SetBinding(Label.TextProperty, ".");
+				return creditLabel;
+			}
 		}
 	}
 }

@@ -1,14 +1,11 @@
 namespace Garvonia.Views
 {
-    using Xamarin.CommunityToolkit.Extensions;
     using Xamarin.Forms;
     using Xamarin.Forms.Internals;
     using Xamarin.Forms.Xaml;
 
     using Garvonia.ViewModels;
-    using TheChat;
 
-    [XamlFilePathAttribute("Views\\Altro\\MainPage.xaml")]
     public partial class MainPage : Xamarin.Forms.ContentPage
     {
         private static ControlTemplate CreateBorderTemplate()

@@ -7,9 +7,8 @@ namespace Garvonia.Views
 {
     public partial class MainPage : ContentPage
     {
-        public MainPage()
+        void CaricaNegoziRecenti()
         {
-            InitializeComponent();
 
             #region CATEGORIE DELLAPP *
 
@@ -84,18 +83,11 @@ namespace Garvonia.Views
 
         private async void Info__Tapped(object sender, EventArgs e)
         {
-            await Navigation.PushModalAsync(new AppInfo());
+            await Navigation.PushModalAsync(new About());
 
         }
         #endregion
 
-        #region ON APPEARING CONTENT PAGE
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-
-        }
-        #endregion
 
 
 		#region TRY CATCH - VERIFICA RETE *

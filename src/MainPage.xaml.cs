@@ -36,6 +36,10 @@ namespace Garvonia.Views
             BoxViewCmd2.IsEnabled = true;
             BoxViewCmd3.IsEnabled = true;
             BoxViewCmd4.IsEnabled = true;
+
+            // Home leads to this page, so the tab bar's Home is off here.
+            ((TabbedNavigationBarViewModel)BarraNavigazione.BindingContext).ImageCommand1IsEnabled = false;
+            CaricaNegoziRecenti();
         }
 
         /// <summary>
@@ -61,6 +65,8 @@ namespace Garvonia.Views
         {            
             var vm = this.BindingContext;
             base.OnAppearing();
+            // Back on this page, what a tap disabled before leaving it is enabled again.
+            ClosePopupSocial_Tapped(this, EventArgs.Empty);
         }
 
         protected override void OnDisappearing()
@@ -70,7 +76,7 @@ namespace Garvonia.Views
 
         private void ImageNuovaPrenotazioneIsEnabled_Tapped(object sender, EventArgs e)
         {
-            // The booking button stays disabled until the popup is closed.
+            // The booking button stays disabled until the popup is closed or the page appears again.
             ImageNuovaPrenotazioneIsEnabled.IsEnabled = false;
         }
 
@@ -127,9 +133,9 @@ namespace Garvonia.Views
         }
 
         /// <summary>
-        /// Closing the popup is the only place that re-enables the tiles, the booking button and
-        /// the box views. Any control that a tap handler disables must also be listed here, or it
-        /// stays disabled after the popup closes.
+        /// Closing the popup, and the page appearing again, re-enable the tiles, the booking button
+        /// and the box views. Any control that a tap handler disables must also be listed here, or
+        /// it stays disabled.
         /// </summary>
         private void ClosePopupSocial_Tapped(object sender, EventArgs e)
         {
@@ -150,8 +156,8 @@ namespace Garvonia.Views
 
         private void BoxViewCmd1_Tapped(object sender, EventArgs e)
         {
-            // This only blocks a repeated tap. Nothing here re-enables it except closing the
-            // popup.
+            // This only blocks a repeated tap. Closing the popup or coming back to the page
+            // re-enables it.
             BoxViewCmd1.IsEnabled = false;
         }
 

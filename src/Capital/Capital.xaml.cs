@@ -1,15 +1,12 @@
 using System;
 using System.Threading;
 using Acr.UserDialogs;
-using Garvonia.Bases;
 using Garvonia.Controllers;
 using Garvonia.Helpers;
 using Garvonia.Models;
 using Garvonia.Services;
 using Garvonia.ViewModels;
 using FluidShell.PanGesture;
-using Microsoft.AppCenter.Analytics;
-using Plugin.DeviceOrientation;
 using Xamarin.Forms;
 
 namespace Garvonia.Views.Capital

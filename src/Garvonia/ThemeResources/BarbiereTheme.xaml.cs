@@ -3,7 +3,6 @@ using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.XForms.Buttons;
-using static Xamarin.Essentials.Permissions;
 
 namespace Garvonia.ThemeResources
 {

@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Garvonia.Services;
+using Garvonia.ViewModels;
+using Garvonia.Views;
+using Prism;
+using Prism.Ioc;
+using Xamarin.Forms;
+
+namespace Garvonia
+{
+    public partial class App : PrismApplication
+    {
+        /// <summary>0 for the general app, where the customer picks a shop; a shop's own build sets its id.</summary>
+        public static int ID_BarbiereAppPersonalizzata = 0;
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IApiService, ApiService>();
+            containerRegistry.RegisterForNavigation<Views.Capital.Capital, VMCapital>();
+            containerRegistry.RegisterForNavigation<MainPage>();
+            containerRegistry.RegisterForNavigation<PopUpAttivaNotifiche>();
+            containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
+        }
+
+        protected override async void OnInitialized()
+        {
+            InitializeComponent();
+            // The theme's fonts are OnPlatform entries; code reads them as plain strings.
+            foreach (var tema in Resources.MergedDictionaries)
+                foreach (var voce in tema.Where(v => v.Value is OnPlatform<string>).ToList())
+                    tema[voce.Key] = (string)(OnPlatform<string>)voce.Value;
+            await Avvia();
+        }
+
+        /// <summary>The start page, once the customer has an id: Capital in the general app, else the shop's MainPage.</summary>
+        public async Task Avvia()
+        {
+            if (Settings.IdCliente == 0)
+                Settings.IdCliente = await Container.Resolve<IApiService>().CreaCliente();
+            if (ID_BarbiereAppPersonalizzata == 0)
+                await NavigationService.NavigateAsync("NavigationPage/Capital");
+            else
+            {
+                Settings.IdNegozio = ID_BarbiereAppPersonalizzata;
+                await NavigationService.NavigateAsync("NavigationPage/MainPage");
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using Garvonia.Helpers;
+using Garvonia.Services;
+using Prism.Commands;
+using Prism.Navigation;
+
+namespace Garvonia.ViewModels
+{
+    /// <summary>The tab bar under the pages: Home, Documenti, Punti, Premi.</summary>
+    public class TabbedNavigationBarViewModel : ViewModelBase
+    {
+        bool _imageCommand1IsEnabled = true;
+
+        public TabbedNavigationBarViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
+        {
+            Command1 = new DelegateCommand(() => NavigationService.NavigateAsync("/NavigationPage/MainPage"), () => ImageCommand1IsEnabled);
+            Command2 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiDocumenti"));
+            Command3 = new DelegateCommand(() => NavigationService.NavigateAsync("SituazionePremi"));
+            Command4 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiPremi"));
+        }
+
+        public string Icona1 => "resource://Garvonia.Resources.home.svg";
+        public string Icona2 => "resource://Garvonia.Resources.documenti.svg";
+        public string Icona3 => "resource://Garvonia.Resources.punti.svg";
+        public string Icona4 => "resource://Garvonia.Resources.premi.svg";
+        public string Testo1 => Traduzioni.Get("Home");
+        public string Testo2 => Traduzioni.Get("Documenti");
+        public string Testo3 => Traduzioni.Get("Punti");
+        public string Testo4 => Traduzioni.Get("Premi");
+        public DelegateCommand Command1 { get; }
+        public DelegateCommand Command2 { get; }
+        public DelegateCommand Command3 { get; }
+        public DelegateCommand Command4 { get; }
+
+        /// <summary>Home is off on the page it leads to.</summary>
+        public bool ImageCommand1IsEnabled
+        {
+            get => _imageCommand1IsEnabled;
+            set
+            {
+                SetProperty(ref _imageCommand1IsEnabled, value);
+                Command1.RaiseCanExecuteChanged();
+            }
+        }
+    }
+}

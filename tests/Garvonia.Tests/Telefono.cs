@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Garvonia.Host;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Garvonia.Tests
+{
+    /// <summary>The server on a free loopback port, the headless phone, and what a finger does on it.</summary>
+    public static class Telefono
+    {
+        public static readonly string Server = AvviaServer();
+
+        /// <summary>What the dialogs said; a confirmation answers Conferma.</summary>
+        public static readonly Dialoghi Dialoghi = new Dialoghi();
+
+        static Telefono()
+        {
+            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Server);
+            HeadlessPlatform.Init();
+            UserDialogs.Instance = Dialoghi;
+        }
+
+        /// <summary>A fresh install: no preferences, a new App, back once its first page is shown.</summary>
+        public static async Task<Page> Avvia()
+        {
+            Preferences.Clear();
+            Preferences.Set("UsaSenzaNotifiche", true);
+            Dialoghi.Messaggi.Clear();
+            Dialoghi.Conferma = true;
+            new App();
+            return await Pagina<Page>();
+        }
+
+        /// <summary>A server of its own, with the store as data.json has it.</summary>
+        public static string AvviaServer()
+        {
+            var server = Garvonia.Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            server.StartAsync().Wait();
+            return server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
+        }
+
+        /// <summary>The page on top, once it is a T.</summary>
+        public static Task<T> Pagina<T>() where T : Page => Attendi(() => PaginaInCima as T, p => p != null);
+
+        public static Page PaginaInCima
+        {
+            get
+            {
+                var main = Application.Current?.MainPage;
+                var top = main?.Navigation.ModalStack.LastOrDefault() ?? main;
+                return top is NavigationPage n ? n.CurrentPage : top;
+            }
+        }
+
+        public static async Task<T> Attendi<T>(Func<T> valore, Func<T, bool> condizione)
+        {
+            for (var i = 0; i < 500; i++)
+            {
+                var v = valore();
+                if (condizione(v))
+                    return v;
+                await Task.Delay(20);
+            }
+            throw new TimeoutException($"Still {valore()}; dialogs: {string.Join(" | ", Dialoghi.Messaggi)}");
+        }
+
+        /// <summary>Every element under root, list rows included (made as a list renderer would).</summary>
+        public static IEnumerable<Element> Elementi(Element root)
+        {
+            yield return root;
+            var figli = root is ItemsView lista && lista.ItemTemplate != null
+                ? HeadlessPlatform.RealizeItems(lista)
+                : ((IElementController)root).LogicalChildren.Cast<Element>();
+            foreach (var e in figli.ToList().SelectMany(Elementi))
+                yield return e;
+        }
+
+        public static IEnumerable<string> Testi(Element root) =>
+            Elementi(root).OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t));
+
+        /// <summary>Taps the view: its tap gestures run as on the phone.</summary>
+        public static void Tocca(View view)
+        {
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                tap.SendTapped(view);
+        }
+
+        /// <summary>Taps the view that shows this text, or holds the label that does.</summary>
+        public static void Tocca(Element root, string testo)
+        {
+            var label = Elementi(root).OfType<Label>().First(l => l.Text == testo);
+            Tocca((View)Antenati(label).First(e => e is View v && v.GestureRecognizers.Count > 0));
+        }
+
+        public static IEnumerable<Element> Antenati(Element e)
+        {
+            for (; e != null; e = e.Parent)
+                yield return e;
+        }
+    }
+
+    public class Dialoghi : IUserDialogs
+    {
+        public List<string> Messaggi { get; } = new List<string>();
+
+        public bool Conferma { get; set; }
+
+        public Task AlertAsync(string message, string title = null, string okText = null)
+        {
+            Messaggi.Add(message);
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null)
+        {
+            Messaggi.Add(message);
+            return Task.FromResult(Conferma);
+        }
+
+        public void Toast(string message) => Messaggi.Add(message);
+    }
+}

@@ -34,6 +34,7 @@ namespace Garvonia.Server
                     ChatBotUrl = $"{request.Scheme}://{request.Host}/chatbot/{n.Id}"
                 })
                 : Results.NotFound());
+            app.MapGet("/api/negozi/{id:int}/prestazioni", (int id) => store.Negozio(id) is Negozio n ? Results.Ok(n.Prestazioni) : Results.NotFound());
             return app;
         }
     }

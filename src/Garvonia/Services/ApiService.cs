@@ -15,6 +15,8 @@ namespace Garvonia.Services
         Task<List<Negozio>> GetNegozi();
 
         Task<Negozio> GetNegozio(int idNegozio);
+
+        Task<List<Prestazione>> GetPrestazioni(int idNegozio);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -33,5 +35,7 @@ namespace Garvonia.Services
         public Task<List<Negozio>> GetNegozi() => _http.GetFromJsonAsync<List<Negozio>>("api/negozi", Json);
 
         public Task<Negozio> GetNegozio(int idNegozio) => _http.GetFromJsonAsync<Negozio>($"api/negozi/{idNegozio}", Json);
+
+        public Task<List<Prestazione>> GetPrestazioni(int idNegozio) => _http.GetFromJsonAsync<List<Prestazione>>($"api/negozi/{idNegozio}/prestazioni", Json);
     }
 }

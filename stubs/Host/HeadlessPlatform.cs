@@ -1,6 +1,6 @@
 // Stand-in for the phone: the platform services Xamarin.Forms needs (Android sizes, a real timer,
-// the main thread is the caller), the page lifecycle a renderer drives (Appearing/Disappearing of
-// the page on top) and the rows a list renderer would make.
+// the main thread is the caller), the page lifecycle a renderer drives for the loaded application
+// (Appearing/Disappearing of the page on top) and the rows a list renderer would make.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,13 +41,14 @@ namespace Garvonia.Host
             return views;
         }
 
-        /// <summary>A new application: from now on the page on top appears and the one it covers disappears.</summary>
-        static void Track(Application app)
+        /// <summary>The phone runs this application: from now on the page on top appears and the one it covers disappears.</summary>
+        public static void LoadApplication(Application app)
         {
             _shown = null;
             app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) Update(app); };
             app.ModalPushed += (s, e) => Update(app);
             app.ModalPopped += (s, e) => Update(app);
+            Update(app);
         }
 
         static void Update(Application app)
@@ -75,11 +76,7 @@ namespace Garvonia.Host
 
         class SystemResources : ISystemResourcesProvider
         {
-            public IResourceDictionary GetSystemResources()
-            {
-                Track(Application.Current);
-                return new ResourceDictionary();
-            }
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
         }
 
         class PlatformServices : IPlatformServices

@@ -14,6 +14,7 @@ namespace Garvonia.Host
         {
             HeadlessPlatform.Init();
             var app = new App();
+            HeadlessPlatform.LoadApplication(app);
             app.PageAppearing += async (s, page) =>
             {
                 await Task.Delay(1500);

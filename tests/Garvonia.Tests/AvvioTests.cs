@@ -32,11 +32,7 @@ namespace Garvonia.Tests
         [Fact]
         public async Task UnaTileToccataTornaAttivaQuandoLaPaginaRiappare()
         {
-            await Avvia();
-            var capital = await Pagina<Capital>();
-            await Attendi(() => Testi(capital).Count(), n => n > 1);
-            Tocca(capital, "Barberia Navigli");
-            var main = await Pagina<MainPage>();
+            var main = await ApriNegozio("Barberia Navigli");
             var tile = main.FindByName<View>("ImageCommand4IsEnabled");
             Tocca(tile);
             Assert.False(tile.IsEnabled);

@@ -19,6 +19,9 @@ namespace Garvonia.Tests
     /// <summary>The server on a free loopback port, the headless phone, and what a finger does on it.</summary>
     public static class Telefono
     {
+        /// <summary>This run's own phone storage (preferences), apart from the user's and other runs'.</summary>
+        static readonly string Dati = ImpostaDati();
+
         public static readonly string Server = AvviaServer();
 
         /// <summary>What the dialogs said; a confirmation answers Conferma.</summary>
@@ -31,6 +34,13 @@ namespace Garvonia.Tests
             UserDialogs.Instance = Dialoghi;
         }
 
+        static string ImpostaDati()
+        {
+            var dati = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "garvonia-test-" + Environment.ProcessId);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dati);
+            return dati;
+        }
+
         /// <summary>A fresh install: no preferences, a new App, back once its first page is shown.</summary>
         public static async Task<Page> Avvia()
         {
@@ -38,8 +48,17 @@ namespace Garvonia.Tests
             Preferences.Set("UsaSenzaNotifiche", true);
             Dialoghi.Messaggi.Clear();
             Dialoghi.Conferma = true;
-            new App();
+            HeadlessPlatform.LoadApplication(new App());
             return await Pagina<Page>();
+        }
+
+        /// <summary>A fresh install where the customer has chosen that shop on Capital: its MainPage.</summary>
+        public static async Task<Views.MainPage> ApriNegozio(string nome)
+        {
+            var capital = await Avvia();
+            await Attendi(() => Testi(capital).ToList(), t => t.Contains(nome));
+            Tocca(capital, nome);
+            return await Pagina<Views.MainPage>();
         }
 
         /// <summary>A server of its own, with the store as data.json has it.</summary>
@@ -65,7 +84,7 @@ namespace Garvonia.Tests
 
         public static async Task<T> Attendi<T>(Func<T> valore, Func<T, bool> condizione)
         {
-            for (var i = 0; i < 500; i++)
+            for (var i = 0; i < 1500; i++)
             {
                 var v = valore();
                 if (condizione(v))

@@ -20,6 +20,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Views.Capital.Capital, VMCapital>();
             containerRegistry.RegisterForNavigation<MainPage>();
             containerRegistry.RegisterForNavigation<PopUpAttivaNotifiche>();
+            containerRegistry.RegisterForNavigation<SituazionePremi>();
+            containerRegistry.RegisterForNavigation<ElencoPremi>();
+            containerRegistry.RegisterForNavigation<MieiPremi>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

@@ -17,6 +17,7 @@ namespace Garvonia.Server
         public List<string> Outbox { get; } = new List<string>();
         public List<object> ListaAttesa { get; } = new List<object>();
         public List<object> Feedback { get; } = new List<object>();
+        public List<Consegna> Consegne { get; set; } = new List<Consegna>();
 
         public static Store Load(string path) =>
             JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions(JsonSerializerDefaults.Web));
@@ -58,6 +59,9 @@ namespace Garvonia.Server
     public record Articolo(int Id, string Descrizione, decimal PrezzoVendita, decimal PrezzoVenditaInOfferta, bool InOfferta, string Immagine, List<int> Suggeriti);
 
     public record Premio(string Descrizione, int NPunti);
+
+    /// <summary>A prize (by its description) the shop has handed over to the customer.</summary>
+    public record Consegna(int IdNegozio, int IdCliente, string Premio);
 
     public record Faq(string Domanda, string Risposta);
 

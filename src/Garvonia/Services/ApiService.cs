@@ -17,6 +17,12 @@ namespace Garvonia.Services
         Task<Negozio> GetNegozio(int idNegozio);
 
         Task<List<Prestazione>> GetPrestazioni(int idNegozio);
+
+        Task<Punti> GetPunti(int idCliente, int idNegozio);
+
+        Task<List<Premio>> GetPremi(int idNegozio);
+
+        Task<List<PremioCliente>> GetPremiCliente(int idCliente, int idNegozio);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -37,5 +43,11 @@ namespace Garvonia.Services
         public Task<Negozio> GetNegozio(int idNegozio) => _http.GetFromJsonAsync<Negozio>($"api/negozi/{idNegozio}", Json);
 
         public Task<List<Prestazione>> GetPrestazioni(int idNegozio) => _http.GetFromJsonAsync<List<Prestazione>>($"api/negozi/{idNegozio}/prestazioni", Json);
+
+        public Task<Punti> GetPunti(int idCliente, int idNegozio) => _http.GetFromJsonAsync<Punti>($"api/clienti/{idCliente}/punti?negozio={idNegozio}", Json);
+
+        public Task<List<Premio>> GetPremi(int idNegozio) => _http.GetFromJsonAsync<List<Premio>>($"api/negozi/{idNegozio}/premi", Json);
+
+        public Task<List<PremioCliente>> GetPremiCliente(int idCliente, int idNegozio) => _http.GetFromJsonAsync<List<PremioCliente>>($"api/clienti/{idCliente}/premi?negozio={idNegozio}", Json);
     }
 }

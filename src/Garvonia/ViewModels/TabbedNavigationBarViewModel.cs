@@ -1,3 +1,4 @@
+using System.Linq;
 using Garvonia.Helpers;
 using Garvonia.Services;
 using Prism.Commands;
@@ -9,6 +10,7 @@ namespace Garvonia.ViewModels
     public class TabbedNavigationBarViewModel : ViewModelBase
     {
         bool _imageCommand1IsEnabled = true;
+        bool _profiloNotificaActive;
 
         public TabbedNavigationBarViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
@@ -16,6 +18,7 @@ namespace Garvonia.ViewModels
             Command2 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiDocumenti"));
             Command3 = new DelegateCommand(() => NavigationService.NavigateAsync("SituazionePremi"));
             Command4 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiPremi"));
+            CaricaNotificaPremi();
         }
 
         public string Icona1 => "resource://Garvonia.Resources.home.svg";
@@ -41,5 +44,20 @@ namespace Garvonia.ViewModels
                 Command1.RaiseCanExecuteChanged();
             }
         }
+
+        /// <summary>The dot on Premi: a prize the customer has won waits to be handed over.</summary>
+        public bool ProfiloNotificaActive
+        {
+            get => _profiloNotificaActive;
+            set => SetProperty(ref _profiloNotificaActive, value);
+        }
+
+        public string IconaNotifica1 => null;
+        public string IconaNotifica2 => null;
+        public string IconaNotifica3 => null;
+        public string IconaNotifica4 => "resource://Garvonia.Resources.notifica.svg";
+
+        async void CaricaNotificaPremi() =>
+            await Esegui(async () => ProfiloNotificaActive = (await Api.GetPremiCliente(Settings.IdCliente, Settings.IdNegozio)).Any(p => !p.Consegnato));
     }
 }

@@ -7,7 +7,6 @@ using Lottie.Forms;
 using Prism.Commands;
 using Prism.Mvvm;
 using Xamarin.CommunityToolkit;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -115,7 +114,7 @@ namespace Garvonia.Views
                 Orientation = StackOrientation.Horizontal
             };
             listaOrdinamenti.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("ListaOrdinamenti"));
-            BindableLayout.SetItemTemplate(listaOrdinamenti, new DataTemplate(CreaTemplateOrdinamento));
+            BindableLayout.SetItemTemplate(listaOrdinamenti, CreateOrdinamentoTemplate());
             scorrimentoOrdinamenti.Content = listaOrdinamenti;
             grigliaContenuto.Children.Add(scorrimentoOrdinamenti);
 
@@ -133,7 +132,7 @@ namespace Garvonia.Views
             {
                 Margin = new Thickness(20, 20, 0, 0),
                 SelectionMode = SelectionMode.None,
-                ItemTemplate = new DataTemplate(CreaTemplatePrestazione)
+                ItemTemplate = CreaTemplatePrestazione()
             };
             Grid.SetRow(elencoPrestazioni, 2);
             elencoPrestazioni.SetBinding(ItemsView.ItemsSourceProperty, new Binding("ListaDaVisualizzare"));

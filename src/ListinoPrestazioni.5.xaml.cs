@@ -1,4 +1,6 @@
+using Garvonia.Helpers;
 using Garvonia.Models;
+using Garvonia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
@@ -11,11 +13,9 @@ using FFImageLoading.Forms;
 
 namespace Garvonia.Views {
     public partial class ListinoPrestazioni : ContentPage {
-        public ListinoPrestazioni() {
-            InitializeComponent();
-        }
-
         private DataTemplate CreaTemplatePrestazione() {
+            // Amounts with two decimals and the euro sign; a range and a starting price say "da"/"a".
+            var euro = (IValueConverter)Resources["DecimalToCurrency"];
             // The factory runs once per displayed cell, so each row gets its own controls and none
             // are shared.
             return new DataTemplate(() => {
@@ -37,7 +37,7 @@ namespace Garvonia.Views {
                 foto.Children.Add(immagine);
 
                 var prezzoFisso = new Label();
-                prezzoFisso.SetBinding(Label.TextProperty, nameof(Prestazione.Prezzo));
+                prezzoFisso.SetBinding(Label.TextProperty, new Binding(nameof(Prestazione.Prezzo), converter: euro));
                 var pannelloPrezzoFisso = new StackLayout();
                 pannelloPrezzoFisso.SetBinding(StackLayout.IsVisibleProperty, nameof(Prestazione.IsVisiblePrezzoFisso));
                 pannelloPrezzoFisso.Children.Add(prezzoFisso);
@@ -45,9 +45,9 @@ namespace Garvonia.Views {
                 var prezzoMin = new Label();
                 // Prezzo is bound three times: here it is the range minimum, in the fixed panel
                 // the full price and below the "starting from" amount.
-                prezzoMin.SetBinding(Label.TextProperty, nameof(Prestazione.Prezzo));
+                prezzoMin.SetBinding(Label.TextProperty, new Binding(nameof(Prestazione.Prezzo), converter: euro, stringFormat: Traduzioni.Get("Da") + " {0}"));
                 var prezzoMax = new Label();
-                prezzoMax.SetBinding(Label.TextProperty, nameof(Prestazione.PrezzoMax));
+                prezzoMax.SetBinding(Label.TextProperty, new Binding(nameof(Prestazione.PrezzoMax), converter: euro, stringFormat: Traduzioni.Get("A") + " {0}"));
                 var pannelloPrezzoIntervallo = new StackLayout { Orientation = StackOrientation.Horizontal };
                 // All three price panels are always built; only the item's visibility flags decide
                 // which show, so they should not be true together.
@@ -56,7 +56,7 @@ namespace Garvonia.Views {
                 pannelloPrezzoIntervallo.Children.Add(prezzoMax);
 
                 var prezzoDa = new Label();
-                prezzoDa.SetBinding(Label.TextProperty, nameof(Prestazione.Prezzo));
+                prezzoDa.SetBinding(Label.TextProperty, new Binding(nameof(Prestazione.Prezzo), converter: euro, stringFormat: Traduzioni.Get("Da") + " {0}"));
                 var pannelloPrezzoApartireDa = new StackLayout();
                 pannelloPrezzoApartireDa.SetBinding(StackLayout.IsVisibleProperty, nameof(Prestazione.IsVisiblePrezzoApartireDa));
                 pannelloPrezzoApartireDa.Children.Add(prezzoDa);
@@ -71,8 +71,14 @@ namespace Garvonia.Views {
                 contenitore.Children.Add(pannelloPrezzoIntervallo);
                 contenitore.Children.Add(pannelloPrezzoApartireDa);
 
-                // Wrapped in a ViewCell because list views take cells, not bare views.
-                return new ViewCell { View = contenitore };
+                // A CollectionView shows the view itself; a tap opens the service.
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(
+                    "SelectItemCommand",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ListinoPrestazioniViewModel))));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                contenitore.GestureRecognizers.Add(tap);
+                return contenitore;
             });
         }
     }

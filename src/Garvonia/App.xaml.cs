@@ -20,6 +20,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Views.Capital.Capital, VMCapital>();
             containerRegistry.RegisterForNavigation<MainPage>();
             containerRegistry.RegisterForNavigation<PopUpAttivaNotifiche>();
+            containerRegistry.RegisterForNavigation<ListinoPrestazioni>();
+            containerRegistry.RegisterForNavigation<DettaglioPrestazione>();
+            containerRegistry.RegisterForNavigation<Galleria>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

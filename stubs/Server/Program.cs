@@ -34,7 +34,10 @@ namespace Garvonia.Server
                     ChatBotUrl = $"{request.Scheme}://{request.Host}/chatbot/{n.Id}"
                 })
                 : Results.NotFound());
-            app.MapGet("/api/negozi/{id:int}/prestazioni", (int id) => store.Negozio(id) is Negozio n ? Results.Ok(n.Prestazioni) : Results.NotFound());
+            // The photos are kept as file names and given as addresses on this server.
+            app.MapGet("/api/negozi/{id:int}/prestazioni", (int id, HttpRequest request) => store.Negozio(id) is Negozio n
+                ? Results.Ok(n.Prestazioni.Select(p => p with { Foto = p.Foto.Select(f => $"{request.Scheme}://{request.Host}/foto/{f}").ToList() }))
+                : Results.NotFound());
             return app;
         }
     }

@@ -23,6 +23,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<SituazionePremi>();
             containerRegistry.RegisterForNavigation<ElencoPremi>();
             containerRegistry.RegisterForNavigation<MieiPremi>();
+            containerRegistry.RegisterForNavigation<ListinoPrestazioni>();
+            containerRegistry.RegisterForNavigation<DettaglioPrestazione>();
+            containerRegistry.RegisterForNavigation<Galleria>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

@@ -7,6 +7,12 @@ namespace Garvonia.Views
 {
     public partial class ArticoloSuggerito : ContentPage
     {
+        public ArticoloSuggerito()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(ListaPagamentoMerce, CreateOrdinamentoTemplate());
+        }
+
         private DataTemplate CreateOrdinamentoTemplate()
         {
             // The factory runs for every entry, giving each its own grid and tap recogniser.

@@ -1,6 +1,5 @@
 using System;
 using Acr.UserDialogs;
-using Garvonia.Bases;
 using Garvonia.Helpers;
 using Garvonia.ViewModels;
 using FFImageLoading.Forms;
@@ -85,9 +84,8 @@ namespace Garvonia.Views
                 stackCustom.Children.Add(lblPrezzo);
 
                 var lblValorePrezzo = new Label() { FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["Giallo"] };
-                // The unit price line and the amount line below both bind to "Prezzo", so the
-                // amount shows the same value as the unit price.
-                lblValorePrezzo.SetBinding(Label.TextProperty, "Prezzo");
+                // The unit price; the amount line below binds the row's "Importo".
+                lblValorePrezzo.SetBinding(Label.TextProperty, "Prezzo", stringFormat: "{0:0.00}");
                 stackCustom.Children.Add(lblValorePrezzo);
 
                 var lblEuroPrezzo = new Label() { FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["Giallo"] };
@@ -119,7 +117,7 @@ namespace Garvonia.Views
                 stackImporto.Children.Add(lblImporto);
 
                 var lblValoreImporto = new Label() { FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["Giallo"] };
-                lblValoreImporto.SetBinding(Label.TextProperty, "Prezzo");
+                lblValoreImporto.SetBinding(Label.TextProperty, "Importo", stringFormat: "{0:0.00}");
                 stackImporto.Children.Add(lblValoreImporto);
 
                 var lblEuroImporto = new Label() { FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["Giallo"] };

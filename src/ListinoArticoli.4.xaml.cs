@@ -9,8 +9,11 @@ namespace Garvonia.Views
 	[XamlFilePath("Views\\ecommerce\\ListinoArticoli.xaml")]
 	public partial class ListinoArticoli : ContentPage
 	{
-		private sealed partial class ac
+		private sealed partial class ArticoliItemTemplate
 		{
+			internal object[] parentValues;
+			internal ListinoArticoli root;
+
 			/// <summary>
 			/// Builds one price-list row; the returned grid is a new, unshared tree, so the method
 			/// must run again for every row it renders.
@@ -138,7 +141,7 @@ namespace Garvonia.Views
 				// show only when it is true, so exactly one price set is visible at a time.
 				var normalPrice = CreatePriceRow(new Binding("InOfferta", converter: notBoolean), false);
 				var normalPriceLabel = CreateLabel(NamedSize.Medium, "Giallo");
-				normalPriceLabel.SetBinding(Label.TextProperty, new Binding("PrezzoVendita"));
+				normalPriceLabel.SetBinding(Label.TextProperty, new Binding("PrezzoVendita", stringFormat: "{0:##0.00}"));
 				normalPrice.Children.Add(normalPriceLabel);
 				var normalCurrency = CreateLabel(NamedSize.Medium, "Giallo");
 				normalCurrency.Text = " €";
@@ -147,7 +150,7 @@ namespace Garvonia.Views
 
 				var offerPrice = CreatePriceRow(new Binding("InOfferta"), true);
 				var offerPriceLabel = CreateLabel(NamedSize.Medium, "Giallo");
-				offerPriceLabel.SetBinding(Label.TextProperty, new Binding("PrezzoVenditaInOfferta"));
+				offerPriceLabel.SetBinding(Label.TextProperty, new Binding("PrezzoVenditaInOfferta", stringFormat: "{0:##0.00}"));
 				offerPrice.Children.Add(offerPriceLabel);
 				var offerCurrency = CreateLabel(NamedSize.Medium, "Giallo");
 				offerCurrency.Text = " €";
@@ -157,8 +160,8 @@ namespace Garvonia.Views
 				var oldPrice = CreatePriceRow(new Binding("InOfferta"), true);
 				var oldPriceLabel = CreateLabel(NamedSize.Micro, "ColoreTestoStrikethrough");
 				oldPriceLabel.TextDecorations = TextDecorations.Strikethrough;
-				// The struck-through old price uses the format "##0.00", so 5 shows as "5.00" and
-				// 1234.5 as "1234.50"; the price labels above are bound without a format.
+				// The struck-through old price uses the format "##0.00", as the price labels above, so 5
+				// shows as "5.00" and 1234.5 as "1234.50".
 				oldPriceLabel.SetBinding(Label.TextProperty, new Binding("PrezzoVendita", stringFormat: "{0:##0.00}"));
 				oldPrice.Children.Add(oldPriceLabel);
 				var oldCurrency = CreateLabel(NamedSize.Micro, "ColoreTestoStrikethrough");

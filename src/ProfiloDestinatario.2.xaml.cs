@@ -8,7 +8,6 @@ using Lottie.Forms;
 using Prism.Mvvm;
 using Syncfusion.XForms.Border;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views {
@@ -22,7 +21,7 @@ namespace Garvonia.Views {
                 { "DateTimeOffsetToDateString", new DateTimeOffsetToDateStringConverter() }
             };
             BackgroundColor = (Color)GetStaticResource("Nero");
-            On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
             ViewModelLocator.SetAutowireViewModel(this, true);
             NavigationPage.SetHasNavigationBar(this, false);
 

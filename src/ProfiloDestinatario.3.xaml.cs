@@ -5,17 +5,11 @@ namespace Garvonia.Views
 {
     public partial class ProfiloDestinatario : ContentPage
     {
-        public ProfiloDestinatario()
-        {
-
-            InitializeComponent();
-
-        }
-
         /// <summary>
-        /// Bindings resolve by property name against the page's BindingContext.
+        /// A plainer alternative to the layout of InitializeComponent, not used. Bindings resolve by
+        /// property name against the page's BindingContext.
         /// </summary>
-        private void InitializeComponent()
+        private void BuildLayout()
         {
             var backButton = new Button { Text = "<" };
             backButton.SetBinding(Button.CommandProperty, nameof(ProfiloDestinatarioViewModel.BackCommand));

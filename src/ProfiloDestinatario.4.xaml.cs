@@ -6,12 +6,17 @@ using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views
 {
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ProfiloDestinatario : Xamarin.Forms.ContentPage
 {
-	public ProfiloDestinatario ()
+	/// <summary>
+	/// Loads one "pagamento merce" option with the template below.
+	/// </summary>
+	private sealed class ListaPagamentoMerceTemplate
 	{
-		InitializeComponent ();
+		internal object[] parentValues;
+		internal ProfiloDestinatario root;
+
+		internal object LoadDataTemplate () => root.CreaTemplateOrdinamento ().CreateContent ();
 	}
 
 	/// <summary>

@@ -19,7 +19,7 @@ namespace Garvonia.Views
 		/// Builds the row for one sort option: the indicator and the label both bind to the item's
 		/// Opacity, so the selected option shows through opacity alone.
 		/// </summary>
-		private static DataTemplate CreaTemplateOrdinamento()
+		private static DataTemplate CreaTemplateOrdinamentoSemplice()
 		{
 			// The factory runs once per row, so each row gets its own views and bindings.
 			return new DataTemplate(() =>

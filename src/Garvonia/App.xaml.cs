@@ -20,6 +20,12 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Views.Capital.Capital, VMCapital>();
             containerRegistry.RegisterForNavigation<MainPage>();
             containerRegistry.RegisterForNavigation<PopUpAttivaNotifiche>();
+            containerRegistry.RegisterSingleton<ICarrelloService, CarrelloService>();
+            containerRegistry.RegisterForNavigation<ListinoArticoli>();
+            containerRegistry.RegisterForNavigation<ArticoloSuggerito>();
+            containerRegistry.RegisterForNavigation<Carrello>();
+            containerRegistry.RegisterForNavigation<ProfiloDestinatario>();
+            containerRegistry.RegisterForNavigation<FineOrdine>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

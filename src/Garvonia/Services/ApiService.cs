@@ -17,6 +17,11 @@ namespace Garvonia.Services
         Task<Negozio> GetNegozio(int idNegozio);
 
         Task<List<Prestazione>> GetPrestazioni(int idNegozio);
+
+        Task<List<Articolo>> GetArticoli(int idNegozio);
+
+        /// <summary>Sends the order; true when the shop has sent the confirmation e-mail.</summary>
+        Task<bool> InviaOrdine(int idNegozio, Ordine ordine);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -37,5 +42,14 @@ namespace Garvonia.Services
         public Task<Negozio> GetNegozio(int idNegozio) => _http.GetFromJsonAsync<Negozio>($"api/negozi/{idNegozio}", Json);
 
         public Task<List<Prestazione>> GetPrestazioni(int idNegozio) => _http.GetFromJsonAsync<List<Prestazione>>($"api/negozi/{idNegozio}/prestazioni", Json);
+
+        public Task<List<Articolo>> GetArticoli(int idNegozio) => _http.GetFromJsonAsync<List<Articolo>>($"api/negozi/{idNegozio}/articoli", Json);
+
+        public async Task<bool> InviaOrdine(int idNegozio, Ordine ordine)
+        {
+            var risposta = await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/ordini", ordine, Json);
+            risposta.EnsureSuccessStatusCode();
+            return (await risposta.Content.ReadFromJsonAsync<JsonElement>(Json)).GetProperty("emailInviata").GetBoolean();
+        }
     }
 }

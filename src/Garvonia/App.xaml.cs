@@ -26,6 +26,12 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<ListinoPrestazioni>();
             containerRegistry.RegisterForNavigation<DettaglioPrestazione>();
             containerRegistry.RegisterForNavigation<Galleria>();
+            containerRegistry.RegisterSingleton<ICarrelloService, CarrelloService>();
+            containerRegistry.RegisterForNavigation<ListinoArticoli>();
+            containerRegistry.RegisterForNavigation<ArticoloSuggerito>();
+            containerRegistry.RegisterForNavigation<Carrello>();
+            containerRegistry.RegisterForNavigation<ProfiloDestinatario>();
+            containerRegistry.RegisterForNavigation<FineOrdine>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

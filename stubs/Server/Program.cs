@@ -18,6 +18,7 @@ namespace Garvonia.Server
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
+            // The store is a service too, so a test can read what the calls left in it.
             builder.Services.AddSingleton(store);
             var app = builder.Build();
             var gate = new object();
@@ -41,6 +42,7 @@ namespace Garvonia.Server
                 ? Results.Ok(n.Prestazioni.Select(p => p with { Foto = p.Foto.Select(f => $"{request.Scheme}://{request.Host}/foto/{f}").ToList() }))
                 : Results.NotFound());
             Premi.Map(app, store);
+            Ecommerce.Map(app, store);
             return app;
         }
     }

@@ -23,6 +23,11 @@ namespace Garvonia.Services
         Task<List<Premio>> GetPremi(int idNegozio);
 
         Task<List<PremioCliente>> GetPremiCliente(int idCliente, int idNegozio);
+
+        Task<List<Articolo>> GetArticoli(int idNegozio);
+
+        /// <summary>Sends the order; true when the shop has sent the confirmation e-mail.</summary>
+        Task<bool> InviaOrdine(int idNegozio, Ordine ordine);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -49,5 +54,14 @@ namespace Garvonia.Services
         public Task<List<Premio>> GetPremi(int idNegozio) => _http.GetFromJsonAsync<List<Premio>>($"api/negozi/{idNegozio}/premi", Json);
 
         public Task<List<PremioCliente>> GetPremiCliente(int idCliente, int idNegozio) => _http.GetFromJsonAsync<List<PremioCliente>>($"api/clienti/{idCliente}/premi?negozio={idNegozio}", Json);
+
+        public Task<List<Articolo>> GetArticoli(int idNegozio) => _http.GetFromJsonAsync<List<Articolo>>($"api/negozi/{idNegozio}/articoli", Json);
+
+        public async Task<bool> InviaOrdine(int idNegozio, Ordine ordine)
+        {
+            var risposta = await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/ordini", ordine, Json);
+            risposta.EnsureSuccessStatusCode();
+            return (await risposta.Content.ReadFromJsonAsync<JsonElement>(Json)).GetProperty("emailInviata").GetBoolean();
+        }
     }
 }

@@ -22,6 +22,16 @@ namespace Garvonia.Host
 
         public static void Init()
         {
+            // As in an app bundle, the app's libraries are all loaded before the first XAML looks for
+            // their XML namespaces.
+            foreach (var library in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                try
+                {
+                    Assembly.LoadFrom(library);
+                }
+                catch (BadImageFormatException)
+                {
+                }
             Device.PlatformServices = new PlatformServices();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
         }
@@ -91,13 +101,7 @@ namespace Garvonia.Host
 
             public Ticker CreateTicker() => new NoAnimationTicker();
 
-            /// <summary>As in an app bundle, the app's libraries are there before anything uses them.</summary>
-            public Assembly[] GetAssemblies()
-            {
-                foreach (var name in Application.Current?.GetType().Assembly.GetReferencedAssemblies() ?? new AssemblyName[0])
-                    Assembly.Load(name);
-                return AppDomain.CurrentDomain.GetAssemblies();
-            }
+            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 
             public string GetHash(string input) => GetMD5Hash(input);
 

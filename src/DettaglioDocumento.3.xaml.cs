@@ -5,13 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DettaglioDocumento : ContentPage
     {
-        public DettaglioDocumento()
-        {
-            // Builds the controls from the XAML; named elements stay null until this runs.
-            InitializeComponent();
-        }
     }
 }

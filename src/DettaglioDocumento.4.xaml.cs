@@ -5,6 +5,15 @@ namespace Garvonia.Views
 {
     public partial class DettaglioDocumento : ContentPage
     {
+        /// <summary>The item template of the lines' list (InitializeComponent): each line is LoadRigaDocumentoTemplate's view.</summary>
+        private sealed class RigaDocumentoTemplate
+        {
+            internal object[] parentValues;
+            internal DettaglioDocumento root;
+
+            internal object LoadDataTemplate() => root.LoadRigaDocumentoTemplate();
+        }
+
         /// <summary>
         /// Builds one document line: quantity, description, then caption, currency sign and value
         /// for price, discount and amount in rows 0-2, plus a gold rule in row 3. Each call returns
@@ -56,7 +65,7 @@ namespace Garvonia.Views
             grid.Children.Add(prezzoValuta);
 
             var prezzo = CreaEtichetta(0, 4, new Thickness(5, 0, 5, 0), LayoutOptions.Fill, Micro(), Color.White);
-            prezzo.SetBinding(Label.TextProperty, nameof(RigaDocumento.Prezzo));
+            prezzo.SetBinding(Label.TextProperty, nameof(RigaDocumento.Prezzo), stringFormat: "{0:0.00}");
             grid.Children.Add(prezzo);
 
             var scontoTitolo = CreaEtichetta(1, 2, new Thickness(0), LayoutOptions.Start, Micro(), ColoreOro());
@@ -82,7 +91,7 @@ namespace Garvonia.Views
             // Unlike price and discount, the amount is start-aligned, so it does not stretch
             // across the value column.
             var importo = CreaEtichetta(2, 4, new Thickness(5, 0, 5, 0), LayoutOptions.Start, Micro(), Color.White);
-            importo.SetBinding(Label.TextProperty, nameof(RigaDocumento.Importo));
+            importo.SetBinding(Label.TextProperty, nameof(RigaDocumento.Importo), stringFormat: "{0:0.00}");
             grid.Children.Add(importo);
 
             // The 0.5-unit height keeps the rule hairline-thin; VerticalOptions End pins it to the

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DettaglioDocumento : ContentPage
     {
         /// <summary>

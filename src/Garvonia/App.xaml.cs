@@ -20,6 +20,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Views.Capital.Capital, VMCapital>();
             containerRegistry.RegisterForNavigation<MainPage>();
             containerRegistry.RegisterForNavigation<PopUpAttivaNotifiche>();
+            containerRegistry.RegisterForNavigation<GestioneDocumenti>();
+            containerRegistry.RegisterForNavigation<DettaglioDocumento>();
+            containerRegistry.RegisterForNavigation<MieiDocumenti>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

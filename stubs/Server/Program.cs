@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace Garvonia.Server
@@ -16,8 +17,10 @@ namespace Garvonia.Server
         {
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-            var app = builder.Build();
             var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
+            // Tests reach the store of a server of their own through its services.
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
             var gate = new object();
 
             app.MapPost("/api/clienti", () =>
@@ -35,6 +38,7 @@ namespace Garvonia.Server
                 })
                 : Results.NotFound());
             app.MapGet("/api/negozi/{id:int}/prestazioni", (int id) => store.Negozio(id) is Negozio n ? Results.Ok(n.Prestazioni) : Results.NotFound());
+            Documenti.Map(app, store);
             return app;
         }
     }

@@ -17,6 +17,15 @@ namespace Garvonia.Services
         Task<Negozio> GetNegozio(int idNegozio);
 
         Task<List<Prestazione>> GetPrestazioni(int idNegozio);
+
+        Task<List<DocumentoPerElenco>> GetDocumenti(int idCliente);
+
+        Task<Documento> GetDocumento(int idDocumento);
+
+        Task<List<ElementoBlob>> GetCartella(int idCliente, string percorso);
+
+        /// <summary>Where the server gives the file at that path (for the browser).</summary>
+        string UrlFile(int idCliente, string percorso);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -37,5 +46,15 @@ namespace Garvonia.Services
         public Task<Negozio> GetNegozio(int idNegozio) => _http.GetFromJsonAsync<Negozio>($"api/negozi/{idNegozio}", Json);
 
         public Task<List<Prestazione>> GetPrestazioni(int idNegozio) => _http.GetFromJsonAsync<List<Prestazione>>($"api/negozi/{idNegozio}/prestazioni", Json);
+
+        public Task<List<DocumentoPerElenco>> GetDocumenti(int idCliente) => _http.GetFromJsonAsync<List<DocumentoPerElenco>>($"api/clienti/{idCliente}/documenti", Json);
+
+        public Task<Documento> GetDocumento(int idDocumento) => _http.GetFromJsonAsync<Documento>($"api/documenti/{idDocumento}", Json);
+
+        public Task<List<ElementoBlob>> GetCartella(int idCliente, string percorso) =>
+            _http.GetFromJsonAsync<List<ElementoBlob>>($"api/clienti/{idCliente}/cartelle?percorso={Uri.EscapeDataString(percorso)}", Json);
+
+        public string UrlFile(int idCliente, string percorso) =>
+            new Uri(_http.BaseAddress, $"api/clienti/{idCliente}/file?percorso={Uri.EscapeDataString(percorso)}").ToString();
     }
 }

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using Garvonia.Models;
+using Garvonia.Services;
+using Prism.Commands;
+using Prism.Navigation;
+
+namespace Garvonia.ViewModels
+{
+    /// <summary>The customer's orders, newest first; one opens its document, + leads to the shop.</summary>
+    public class GestioneDocumentiViewModel : ViewModelBase
+    {
+        List<DocumentoPerElenco> _listaDaVisualizzare;
+        bool _listaVuota;
+        bool _caricando;
+
+        public GestioneDocumentiViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
+        {
+            RefreshCommand = new DelegateCommand(Carica);
+            SelectItemCommand = new DelegateCommand<DocumentoPerElenco>(documento =>
+                NavigationService.NavigateAsync("DettaglioDocumento", new NavigationParameters { { "Documento", documento } }));
+            AddCommand = new DelegateCommand(() => NavigationService.NavigateAsync("ListinoArticoli"));
+        }
+
+        public List<DocumentoPerElenco> ListaDaVisualizzare
+        {
+            get => _listaDaVisualizzare;
+            set => SetProperty(ref _listaDaVisualizzare, value);
+        }
+
+        public bool ListaVuota
+        {
+            get => _listaVuota;
+            set => SetProperty(ref _listaVuota, value);
+        }
+
+        public DelegateCommand RefreshCommand { get; }
+        public DelegateCommand<DocumentoPerElenco> SelectItemCommand { get; }
+        public DelegateCommand AddCommand { get; }
+
+        public override void OnNavigatedTo(INavigationParameters parameters) => Carica();
+
+        /// <summary>Once at a time: IsWaiting turning true makes the page's RefreshView run RefreshCommand too.</summary>
+        async void Carica()
+        {
+            if (_caricando)
+                return;
+            _caricando = true;
+            await Esegui(async () =>
+            {
+                ListaDaVisualizzare = await Api.GetDocumenti(Settings.IdCliente);
+                ListaVuota = ListaDaVisualizzare.Count == 0;
+            });
+            _caricando = false;
+        }
+    }
+}

@@ -32,6 +32,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Carrello>();
             containerRegistry.RegisterForNavigation<ProfiloDestinatario>();
             containerRegistry.RegisterForNavigation<FineOrdine>();
+            containerRegistry.RegisterForNavigation<GestioneDocumenti>();
+            containerRegistry.RegisterForNavigation<DettaglioDocumento>();
+            containerRegistry.RegisterForNavigation<MieiDocumenti>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

@@ -43,6 +43,7 @@ namespace Garvonia.Server
                 : Results.NotFound());
             Premi.Map(app, store);
             Ecommerce.Map(app, store);
+            Documenti.Map(app, store);
             return app;
         }
     }

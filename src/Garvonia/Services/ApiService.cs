@@ -28,6 +28,15 @@ namespace Garvonia.Services
 
         /// <summary>Sends the order; true when the shop has sent the confirmation e-mail.</summary>
         Task<bool> InviaOrdine(int idNegozio, Ordine ordine);
+
+        Task<List<DocumentoPerElenco>> GetDocumenti(int idCliente);
+
+        Task<Documento> GetDocumento(int idDocumento);
+
+        Task<List<ElementoBlob>> GetCartella(int idCliente, string percorso);
+
+        /// <summary>Where the server gives the file at that path (for the browser).</summary>
+        string UrlFile(int idCliente, string percorso);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -63,5 +72,15 @@ namespace Garvonia.Services
             risposta.EnsureSuccessStatusCode();
             return (await risposta.Content.ReadFromJsonAsync<JsonElement>(Json)).GetProperty("emailInviata").GetBoolean();
         }
+
+        public Task<List<DocumentoPerElenco>> GetDocumenti(int idCliente) => _http.GetFromJsonAsync<List<DocumentoPerElenco>>($"api/clienti/{idCliente}/documenti", Json);
+
+        public Task<Documento> GetDocumento(int idDocumento) => _http.GetFromJsonAsync<Documento>($"api/documenti/{idDocumento}", Json);
+
+        public Task<List<ElementoBlob>> GetCartella(int idCliente, string percorso) =>
+            _http.GetFromJsonAsync<List<ElementoBlob>>($"api/clienti/{idCliente}/cartelle?percorso={Uri.EscapeDataString(percorso)}", Json);
+
+        public string UrlFile(int idCliente, string percorso) =>
+            new Uri(_http.BaseAddress, $"api/clienti/{idCliente}/file?percorso={Uri.EscapeDataString(percorso)}").ToString();
     }
 }

@@ -20,6 +20,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Views.Capital.Capital, VMCapital>();
             containerRegistry.RegisterForNavigation<MainPage>();
             containerRegistry.RegisterForNavigation<PopUpAttivaNotifiche>();
+            containerRegistry.RegisterForNavigation<Bacheca>();
+            containerRegistry.RegisterForNavigation<ChatBot>();
+            containerRegistry.RegisterForNavigation<FeedBack>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

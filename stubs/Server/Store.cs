@@ -16,7 +16,7 @@ namespace Garvonia.Server
         public List<Ordine> Ordini { get; } = new List<Ordine>();
         public List<string> Outbox { get; } = new List<string>();
         public List<object> ListaAttesa { get; } = new List<object>();
-        public List<object> Feedback { get; } = new List<object>();
+        public List<Feedback> Feedback { get; } = new List<Feedback>();
 
         public static Store Load(string path) =>
             JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions(JsonSerializerDefaults.Web));
@@ -60,6 +60,8 @@ namespace Garvonia.Server
     public record Premio(string Descrizione, int NPunti);
 
     public record Faq(string Domanda, string Risposta);
+
+    public record Feedback(int IdCliente, string Tipo, string Testo);
 
     /// <summary>An entry of the customer's documents: a folder (with its content) or a file.</summary>
     public record Elemento(string Nome, bool Cartella, List<Elemento> Contenuto);

@@ -17,6 +17,8 @@ namespace Garvonia.Services
         Task<Negozio> GetNegozio(int idNegozio);
 
         Task<List<Prestazione>> GetPrestazioni(int idNegozio);
+
+        Task InviaFeedback(int idCliente, string tipo, string testo);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -37,5 +39,13 @@ namespace Garvonia.Services
         public Task<Negozio> GetNegozio(int idNegozio) => _http.GetFromJsonAsync<Negozio>($"api/negozi/{idNegozio}", Json);
 
         public Task<List<Prestazione>> GetPrestazioni(int idNegozio) => _http.GetFromJsonAsync<List<Prestazione>>($"api/negozi/{idNegozio}/prestazioni", Json);
+
+        /// <summary>Sends the customer's feedback; a refusal throws with the server's reason.</summary>
+        public async Task InviaFeedback(int idCliente, string tipo, string testo)
+        {
+            var risposta = await _http.PostAsJsonAsync("api/feedback", new { idCliente, tipo, testo }, Json);
+            if (!risposta.IsSuccessStatusCode)
+                throw new HttpRequestException(await risposta.Content.ReadAsStringAsync());
+        }
     }
 }

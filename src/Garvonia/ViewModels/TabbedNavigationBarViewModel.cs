@@ -1,7 +1,10 @@
+using System;
 using Garvonia.Helpers;
 using Garvonia.Services;
 using Prism.Commands;
 using Prism.Navigation;
+using Xamarin.Essentials;
+using Xamarin.Forms;
 
 namespace Garvonia.ViewModels
 {
@@ -9,6 +12,7 @@ namespace Garvonia.ViewModels
     public class TabbedNavigationBarViewModel : ViewModelBase
     {
         bool _imageCommand1IsEnabled = true;
+        DateTimeOffset _bachecaAggiornata;
 
         public TabbedNavigationBarViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
@@ -16,6 +20,7 @@ namespace Garvonia.ViewModels
             Command2 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiDocumenti"));
             Command3 = new DelegateCommand(() => NavigationService.NavigateAsync("SituazionePremi"));
             Command4 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiPremi"));
+            CaricaBacheca();
         }
 
         public string Icona1 => "resource://Garvonia.Resources.home.svg";
@@ -40,6 +45,20 @@ namespace Garvonia.ViewModels
                 SetProperty(ref _imageCommand1IsEnabled, value);
                 Command1.RaiseCanExecuteChanged();
             }
+        }
+
+        /// <summary>The board's dot, on Home: the shop's board changed after the customer last read it.</summary>
+        public bool BachecaNotificaActive => _bachecaAggiornata.UtcDateTime > Preferences.Get(BachecaViewModel.ChiaveLettura, DateTime.MinValue);
+        public string IconaNotificaBacheca1 => "resource://Garvonia.Resources.pallino.svg";
+        public string IconaNotificaBacheca2 => null;
+        public string IconaNotificaBacheca3 => null;
+        public string IconaNotificaBacheca4 => null;
+
+        async void CaricaBacheca()
+        {
+            MessagingCenter.Subscribe<BachecaViewModel>(this, "BachecaLetta", _ => RaisePropertyChanged(nameof(BachecaNotificaActive)));
+            await Esegui(async () => _bachecaAggiornata = (await Api.GetNegozio(Settings.IdNegozio)).BachecaAggiornata);
+            RaisePropertyChanged(nameof(BachecaNotificaActive));
         }
     }
 }

@@ -35,6 +35,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<GestioneDocumenti>();
             containerRegistry.RegisterForNavigation<DettaglioDocumento>();
             containerRegistry.RegisterForNavigation<MieiDocumenti>();
+            containerRegistry.RegisterForNavigation<Bacheca>();
+            containerRegistry.RegisterForNavigation<ChatBot>();
+            containerRegistry.RegisterForNavigation<FeedBack>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

@@ -44,6 +44,7 @@ namespace Garvonia.Server
             Premi.Map(app, store);
             Ecommerce.Map(app, store);
             Documenti.Map(app, store);
+            Social.Map(app, store);
             return app;
         }
     }

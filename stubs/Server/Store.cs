@@ -16,7 +16,7 @@ namespace Garvonia.Server
         public List<Ordine> Ordini { get; } = new List<Ordine>();
         public List<string> Outbox { get; } = new List<string>();
         public List<object> ListaAttesa { get; } = new List<object>();
-        public List<object> Feedback { get; } = new List<object>();
+        public List<Feedback> Feedback { get; } = new List<Feedback>();
         public List<Consegna> Consegne { get; set; } = new List<Consegna>();
 
         public static Store Load(string path) =>
@@ -64,6 +64,8 @@ namespace Garvonia.Server
     public record Consegna(int IdNegozio, int IdCliente, string Premio);
 
     public record Faq(string Domanda, string Risposta);
+
+    public record Feedback(int IdCliente, string Tipo, string Testo);
 
     /// <summary>An entry of the customer's documents: a folder (with its content) or a file.</summary>
     public record Elemento(string Nome, bool Cartella, List<Elemento> Contenuto);

@@ -37,6 +37,8 @@ namespace Garvonia.Services
 
         /// <summary>Where the server gives the file at that path (for the browser).</summary>
         string UrlFile(int idCliente, string percorso);
+
+        Task InviaFeedback(int idCliente, string tipo, string testo);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -82,5 +84,13 @@ namespace Garvonia.Services
 
         public string UrlFile(int idCliente, string percorso) =>
             new Uri(_http.BaseAddress, $"api/clienti/{idCliente}/file?percorso={Uri.EscapeDataString(percorso)}").ToString();
+
+        /// <summary>Sends the customer's feedback; a refusal throws with the server's reason.</summary>
+        public async Task InviaFeedback(int idCliente, string tipo, string testo)
+        {
+            var risposta = await _http.PostAsJsonAsync("api/feedback", new { idCliente, tipo, testo }, Json);
+            if (!risposta.IsSuccessStatusCode)
+                throw new HttpRequestException(await risposta.Content.ReadAsStringAsync());
+        }
     }
 }

@@ -1,8 +1,11 @@
+using System;
 using System.Linq;
 using Garvonia.Helpers;
 using Garvonia.Services;
 using Prism.Commands;
 using Prism.Navigation;
+using Xamarin.Essentials;
+using Xamarin.Forms;
 
 namespace Garvonia.ViewModels
 {
@@ -11,6 +14,7 @@ namespace Garvonia.ViewModels
     {
         bool _imageCommand1IsEnabled = true;
         bool _profiloNotificaActive;
+        DateTimeOffset _bachecaAggiornata;
 
         public TabbedNavigationBarViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
@@ -19,6 +23,7 @@ namespace Garvonia.ViewModels
             Command3 = new DelegateCommand(() => NavigationService.NavigateAsync("SituazionePremi"));
             Command4 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiPremi"));
             CaricaNotificaPremi();
+            CaricaBacheca();
         }
 
         public string Icona1 => "resource://Garvonia.Resources.home.svg";
@@ -59,5 +64,19 @@ namespace Garvonia.ViewModels
 
         async void CaricaNotificaPremi() =>
             await Esegui(async () => ProfiloNotificaActive = (await Api.GetPremiCliente(Settings.IdCliente, Settings.IdNegozio)).Any(p => !p.Consegnato));
+
+        /// <summary>The board's dot, on Home: the shop's board changed after the customer last read it.</summary>
+        public bool BachecaNotificaActive => _bachecaAggiornata.UtcDateTime > Preferences.Get(BachecaViewModel.ChiaveLettura, DateTime.MinValue);
+        public string IconaNotificaBacheca1 => "resource://Garvonia.Resources.pallino.svg";
+        public string IconaNotificaBacheca2 => null;
+        public string IconaNotificaBacheca3 => null;
+        public string IconaNotificaBacheca4 => null;
+
+        async void CaricaBacheca()
+        {
+            MessagingCenter.Subscribe<BachecaViewModel>(this, "BachecaLetta", _ => RaisePropertyChanged(nameof(BachecaNotificaActive)));
+            await Esegui(async () => _bachecaAggiornata = (await Api.GetNegozio(Settings.IdNegozio)).BachecaAggiornata);
+            RaisePropertyChanged(nameof(BachecaNotificaActive));
+        }
     }
 }

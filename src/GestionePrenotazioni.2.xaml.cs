@@ -147,7 +147,7 @@ namespace Garvonia.Views
             listaPrenotazioni.BackgroundColor = Color.Transparent;
             listaPrenotazioni.SelectionMode = SelectionMode.None;
             listaPrenotazioni.SetBinding(ItemsView.ItemsSourceProperty, new Binding("ListaDaVisualizzare"));
-            var caricatoreTemplate = new al
+            var caricatoreTemplate = new TemplatePrenotazione
             {
                 parentValues = new object[] { templatePrenotazione, listaPrenotazioni, aggiorna, stackLista, contenuto, radice, this },
                 root = this

@@ -8,15 +8,11 @@ namespace Garvonia.Views
     {
         private SvgCachedImage NuovaPrenotazioneDaGestionePrenotazioni;
 
-        public GestionePrenotazioni()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
-        /// Later Grid children draw on top, so the button and spinner overlay the list.
+        /// A simpler layout, not used (GestionePrenotazioni.2 builds the page). Later Grid children
+        /// draw on top, so the button and spinner overlay the list.
         /// </summary>
-        private void InitializeComponent()
+        private void InitializeComponentSemplice()
         {
             var backButton = new Button
             {

@@ -7,11 +7,13 @@ using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GestionePrenotazioni : ContentPage
     {
         private sealed partial class TemplatePrenotazione
         {
+            internal object[] parentValues;
+            internal GestionePrenotazioni root;
+
             /// <summary>
             /// Builds the visual tree for one booking row. Rows 0-2 hold the content, every piece
             /// spanning all three, and row 3 holds only the separator, so anything added to the

@@ -14,8 +14,13 @@ namespace Garvonia.Views
         }
         private void NuovaPrenotazioneDaGestionePrenotazioni_Tapped(object sender, EventArgs e)
         {
-            // Nothing here re-enables it; only a new page instance does.
+            // OnAppearing enables it again when the customer comes back to the page.
             this.NuovaPrenotazioneDaGestionePrenotazioni.IsEnabled = false;
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            NuovaPrenotazioneDaGestionePrenotazioni.IsEnabled = true;
         }
         protected override bool OnBackButtonPressed()
         {

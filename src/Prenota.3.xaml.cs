@@ -9,6 +9,15 @@ namespace Garvonia.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Prenota : ContentPage
     {
+        /// <summary>The step cell (Prenota.2's StepsTemplate).</summary>
+        private sealed class StepsTemplate
+        {
+            internal object[] parentValues;
+            internal Prenota root;
+
+            internal object LoadDataTemplate() => CreateStepTemplate().CreateContent();
+        }
+
         /// <summary>
         /// Builds the template for one booking step: a thin bar over a caption, both bound to a
         /// Step as their binding context.

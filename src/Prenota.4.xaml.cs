@@ -5,6 +5,15 @@ namespace Garvonia.Views
 {
     public partial class Prenota : ContentPage
     {
+        /// <summary>The sort tile (Prenota.2's OrdinamentiTemplate).</summary>
+        private sealed class OrdinamentiTemplate
+        {
+            internal object[] parentValues;
+            internal Prenota root;
+
+            internal object LoadDataTemplate() => CreaOrdinamentoTemplate();
+        }
+
         /// <summary>
         /// Builds one sort tile; its BindingContext is expected to be a single sort option, whose
         /// properties (ColoreSfera, ColorePeriodo, descrizione, Opacity) feed the bindings below.

@@ -13,6 +13,101 @@ namespace Garvonia.Views
 {
     public partial class PrenotaOra : ContentPage
     {
+        public PrenotaOra()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>The step cell: a thin bar over its caption, bound to a Step.</summary>
+        private sealed class ay
+        {
+            internal object[] parentValues;
+            internal PrenotaOra root;
+
+            internal object LoadDataTemplate()
+            {
+                var griglia = new Grid
+                {
+                    RowSpacing = 0,
+                    ColumnSpacing = 0,
+                    WidthRequest = 100,
+                    RowDefinitions = { new RowDefinition { Height = GridLength.Auto }, new RowDefinition { Height = GridLength.Star } }
+                };
+                var barra = new BoxView { HeightRequest = 2 };
+                barra.SetBinding(OpacityProperty, "Opacity");
+                barra.SetBinding(BoxView.ColorProperty, "Colore");
+                griglia.Children.Add(barra);
+
+                var descrizione = new Label
+                {
+                    Margin = new Thickness(0, 5, 0, 0),
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    MaxLines = 2
+                };
+                Grid.SetRow(descrizione, 1);
+                descrizione.SetDynamicResource(Label.FontFamilyProperty, "HelveticaNeue");
+                descrizione.SetDynamicResource(Label.TextColorProperty, "Giallo");
+                descrizione.SetBinding(Label.TextProperty, "Descrizione");
+                griglia.Children.Add(descrizione);
+                return griglia;
+            }
+        }
+
+        /// <summary>The tile of a part of the day (Mattina, Pomeriggio, Sera): a tap filters the times by it.</summary>
+        private sealed class az
+        {
+            internal object[] parentValues;
+            internal PrenotaOra root;
+
+            internal object LoadDataTemplate()
+            {
+                var griglia = new Grid
+                {
+                    RowSpacing = 0,
+                    ColumnSpacing = 0,
+                    WidthRequest = 120,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = GridLength.Auto },
+                        new ColumnDefinition { Width = GridLength.Star },
+                        new ColumnDefinition { Width = GridLength.Auto }
+                    },
+                    RowDefinitions = { new RowDefinition { Height = GridLength.Auto }, new RowDefinition { Height = GridLength.Star } }
+                };
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("FasciaCommand",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ViewModels.PrenotaOraViewModel))));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                griglia.GestureRecognizers.Add(tap);
+
+                var sfera = new BoxView { WidthRequest = 5, HeightRequest = 5, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, CornerRadius = new CornerRadius(2.5) };
+                Grid.SetColumn(sfera, 1);
+                sfera.SetBinding(BackgroundColorProperty, "ColoreSfera");
+                griglia.Children.Add(sfera);
+
+                var descrizione = new Label { HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center };
+                Grid.SetRow(descrizione, 1);
+                descrizione.SetDynamicResource(Label.FontFamilyProperty, "HelveticaNeue");
+                Grid.SetColumn(descrizione, 1);
+                descrizione.SetBinding(Label.TextColorProperty, "ColorePeriodo");
+                descrizione.SetBinding(Label.TextProperty, "descrizione");
+                griglia.Children.Add(descrizione);
+
+                for (var colonna = 0; colonna <= 2; colonna += 2)
+                {
+                    var separatore = new BoxView { WidthRequest = colonna == 0 ? 0.3 : 0.6, Margin = new Thickness(0, 2, 0, 2) };
+                    separatore.SetDynamicResource(BoxView.ColorProperty, "ColoreStanghetta");
+                    Grid.SetRowSpan(separatore, 2);
+                    Grid.SetColumn(separatore, colonna);
+                    separatore.SetBinding(OpacityProperty, "Opacity");
+                    griglia.Children.Add(separatore);
+                }
+                return griglia;
+            }
+        }
+
         /// <summary>
         /// Children added later draw on top, so the content grid covers the gradient and the
         /// waiting animation, added last across all six rows, covers everything else.

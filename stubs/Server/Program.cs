@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace Garvonia.Server
@@ -16,6 +17,7 @@ namespace Garvonia.Server
         {
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+            builder.Services.AddSignalR();
             var app = builder.Build();
             var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
             var gate = new object();
@@ -35,6 +37,7 @@ namespace Garvonia.Server
                 })
                 : Results.NotFound());
             app.MapGet("/api/negozi/{id:int}/prestazioni", (int id) => store.Negozio(id) is Negozio n ? Results.Ok(n.Prestazioni) : Results.NotFound());
+            Prenotazioni.Map(app, store);
             return app;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Syncfusion.SfCalendar.XForms: a month calendar holding the selected date (two-way)
-// and the command a date tap runs; when shown it raises OnMonthCellLoaded once per day cell.
+// and the command a date tap runs; when its page appears it raises OnMonthCellLoaded once per day cell.
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -72,9 +72,23 @@ namespace Syncfusion.SfCalendar.XForms
         protected override void OnParentSet()
         {
             base.OnParentSet();
-            if (_monthLoaded || Parent == null)
+            if (Parent != null && Application.Current != null)
+            {
+                Application.Current.PageAppearing -= OnPageAppearing;
+                Application.Current.PageAppearing += OnPageAppearing;
+            }
+        }
+
+        /// <summary>The month is drawn, cell by cell, when the page holding the calendar appears.</summary>
+        void OnPageAppearing(object sender, Page page)
+        {
+            Element element = this;
+            while (element != null && element != page)
+                element = element.Parent;
+            if (_monthLoaded || element == null)
                 return;
             _monthLoaded = true;
+            Application.Current.PageAppearing -= OnPageAppearing;
             var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
             for (var day = first; day.Month == first.Month; day = day.AddDays(1))
                 OnMonthCellLoaded?.Invoke(this, new MonthCellLoadedEventArgs { Date = day });

@@ -34,7 +34,7 @@ namespace Garvonia.Tests
         {
             await Avvia();
             var capital = await Pagina<Capital>();
-            await Attendi(() => Testi(capital).Count(), n => n > 1);
+            await Attendi(() => Testi(capital).ToList(), t => t.Contains("Barberia Navigli"));
             Tocca(capital, "Barberia Navigli");
             var main = await Pagina<MainPage>();
             var tile = main.FindByName<View>("ImageCommand4IsEnabled");

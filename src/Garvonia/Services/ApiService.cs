@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -17,6 +18,17 @@ namespace Garvonia.Services
         Task<Negozio> GetNegozio(int idNegozio);
 
         Task<List<Prestazione>> GetPrestazioni(int idNegozio);
+
+        Task<List<Disponibilita>> GetDisponibilita(int idNegozio, DateTime data, IEnumerable<int> prestazioni);
+
+        /// <summary>The booking; null when the time was taken in the meantime.</summary>
+        Task<Prenotazione> Prenota(int idNegozio, int idCliente, DateTimeOffset dataOra, IEnumerable<int> prestazioni, string note);
+
+        Task<List<Prenotazione>> GetPrenotazioni(int idCliente);
+
+        Task CancellaPrenotazione(int idPrenotazione);
+
+        Task ListaAttesa(int idNegozio, int idCliente, DateTime data, IEnumerable<int> prestazioni);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -37,5 +49,24 @@ namespace Garvonia.Services
         public Task<Negozio> GetNegozio(int idNegozio) => _http.GetFromJsonAsync<Negozio>($"api/negozi/{idNegozio}", Json);
 
         public Task<List<Prestazione>> GetPrestazioni(int idNegozio) => _http.GetFromJsonAsync<List<Prestazione>>($"api/negozi/{idNegozio}/prestazioni", Json);
+
+        public Task<List<Disponibilita>> GetDisponibilita(int idNegozio, DateTime data, IEnumerable<int> prestazioni) =>
+            _http.GetFromJsonAsync<List<Disponibilita>>($"api/negozi/{idNegozio}/disponibilita?data={data:yyyy-MM-dd}&prestazioni={string.Join(",", prestazioni)}", Json);
+
+        public async Task<Prenotazione> Prenota(int idNegozio, int idCliente, DateTimeOffset dataOra, IEnumerable<int> prestazioni, string note)
+        {
+            var risposta = await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/prenotazioni", new { idCliente, dataOra, prestazioni, note }, Json);
+            if (risposta.StatusCode == HttpStatusCode.Conflict)
+                return null;
+            risposta.EnsureSuccessStatusCode();
+            return await risposta.Content.ReadFromJsonAsync<Prenotazione>(Json);
+        }
+
+        public Task<List<Prenotazione>> GetPrenotazioni(int idCliente) => _http.GetFromJsonAsync<List<Prenotazione>>($"api/clienti/{idCliente}/prenotazioni", Json);
+
+        public async Task CancellaPrenotazione(int idPrenotazione) => (await _http.DeleteAsync($"api/prenotazioni/{idPrenotazione}")).EnsureSuccessStatusCode();
+
+        public async Task ListaAttesa(int idNegozio, int idCliente, DateTime data, IEnumerable<int> prestazioni) =>
+            (await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/lista-attesa", new { idCliente, data, prestazioni }, Json)).EnsureSuccessStatusCode();
     }
 }

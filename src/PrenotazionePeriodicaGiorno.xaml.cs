@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views
 {
-    [XamlFilePath("Views\\Prenotazione\\Periodica\\PrenotazionePeriodicaGiorno.xaml")]
     public partial class PrenotazionePeriodicaGiorno : Xamarin.Forms.ContentPage
 	{
 		public PrenotazionePeriodicaGiorno ()

@@ -24,6 +24,9 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<PopUpSceltaData>();
             containerRegistry.RegisterForNavigation<PrenotaOra>();
             containerRegistry.RegisterForNavigation<GestionePrenotazioni>();
+            containerRegistry.RegisterForNavigation<PrenotazionePeriodicaGiorno>();
+            containerRegistry.RegisterForNavigation<PrenotazionePeriodicaOra>();
+            containerRegistry.RegisterForNavigation<PrenotazionePeriodicaConferma>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

@@ -16,6 +16,8 @@ namespace Garvonia.Server
 
     public record RichiestaPrenotazione(int IdCliente, DateTimeOffset DataOra, List<int> Prestazioni, string Note);
 
+    public record RichiestaPeriodica(int IdCliente, int FrequenzaSettimane, DayOfWeek Giorno, TimeSpan Ora, List<int> Prestazioni);
+
     public record RichiestaAttesa(int IdCliente, DateTime Data, List<int> Prestazioni);
 
     public static class Prenotazioni
@@ -52,6 +54,30 @@ namespace Garvonia.Server
                 return Results.Ok(Vista(store, fatta));
             });
 
+            app.MapPost("/api/negozi/{id:int}/prenotazioni-periodiche", (int id, RichiestaPeriodica r) =>
+            {
+                if (store.Negozio(id) is not Negozio negozio || r.FrequenzaSettimane < 1)
+                    return Results.BadRequest();
+                var fatte = new List<Prenotazione>();
+                var saltate = new List<DateTimeOffset>();
+                var primo = PrimoGiorno(DateTime.Today, r.Giorno);
+                for (var i = 0; i < 8; i++)
+                {
+                    DateTimeOffset dataOra = primo.AddDays(7 * r.FrequenzaSettimane * i) + r.Ora;
+                    lock (store.Prenotazioni)
+                    {
+                        var fatta = Prenota(store, negozio, r.IdCliente, dataOra, r.Prestazioni, null);
+                        if (fatta == null)
+                            saltate.Add(dataOra);
+                        else
+                            fatte.Add(fatta);
+                    }
+                }
+                foreach (var fatta in fatte)
+                    Avvisa(id, fatta.DataOra);
+                return Results.Ok(new { prenotazioni = fatte.Select(p => Vista(store, p)), saltate });
+            });
+
             app.MapGet("/api/clienti/{id:int}/prenotazioni", (int id) =>
             {
                 lock (store.Prenotazioni)
@@ -82,6 +108,15 @@ namespace Garvonia.Server
                     store.ListaAttesa.Add(new { idNegozio = id, r.IdCliente, r.Data, r.Prestazioni });
                 return Results.NoContent();
             });
+        }
+
+        /// <summary>The first date after today that falls on that weekday.</summary>
+        static DateTime PrimoGiorno(DateTime oggi, DayOfWeek giorno)
+        {
+            var data = oggi.AddDays(1);
+            while (data.DayOfWeek != giorno)
+                data = data.AddDays(1);
+            return data;
         }
 
         static int Durata(Negozio negozio, IEnumerable<int> prestazioni) =>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Garvonia.Models
 {
@@ -23,5 +24,12 @@ namespace Garvonia.Models
         public string Fascia { get; set; }
 
         public string Descrizione => DataOra.ToString("HH:mm");
+    }
+
+    /// <summary>What a recurring booking made, and the dates it skipped because they were busy.</summary>
+    public class EsitoPeriodica
+    {
+        public List<Prenotazione> Prenotazioni { get; set; }
+        public List<DateTimeOffset> Saltate { get; set; }
     }
 }

@@ -24,6 +24,8 @@ namespace Garvonia.Services
         /// <summary>The booking; null when the time was taken in the meantime.</summary>
         Task<Prenotazione> Prenota(int idNegozio, int idCliente, DateTimeOffset dataOra, IEnumerable<int> prestazioni, string note);
 
+        Task<EsitoPeriodica> PrenotaPeriodica(int idNegozio, int idCliente, int frequenzaSettimane, DayOfWeek giorno, TimeSpan ora, IEnumerable<int> prestazioni);
+
         Task<List<Prenotazione>> GetPrenotazioni(int idCliente);
 
         Task CancellaPrenotazione(int idPrenotazione);
@@ -60,6 +62,13 @@ namespace Garvonia.Services
                 return null;
             risposta.EnsureSuccessStatusCode();
             return await risposta.Content.ReadFromJsonAsync<Prenotazione>(Json);
+        }
+
+        public async Task<EsitoPeriodica> PrenotaPeriodica(int idNegozio, int idCliente, int frequenzaSettimane, DayOfWeek giorno, TimeSpan ora, IEnumerable<int> prestazioni)
+        {
+            var risposta = await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/prenotazioni-periodiche", new { idCliente, frequenzaSettimane, giorno, ora, prestazioni }, Json);
+            risposta.EnsureSuccessStatusCode();
+            return await risposta.Content.ReadFromJsonAsync<EsitoPeriodica>(Json);
         }
 
         public Task<List<Prenotazione>> GetPrenotazioni(int idCliente) => _http.GetFromJsonAsync<List<Prenotazione>>($"api/clienti/{idCliente}/prenotazioni", Json);

@@ -38,6 +38,13 @@ namespace Garvonia
             containerRegistry.RegisterForNavigation<Bacheca>();
             containerRegistry.RegisterForNavigation<ChatBot>();
             containerRegistry.RegisterForNavigation<FeedBack>();
+            containerRegistry.RegisterForNavigation<Prenota>();
+            containerRegistry.RegisterForNavigation<PopUpSceltaData>();
+            containerRegistry.RegisterForNavigation<PrenotaOra>();
+            containerRegistry.RegisterForNavigation<GestionePrenotazioni>();
+            containerRegistry.RegisterForNavigation<PrenotazionePeriodicaGiorno>();
+            containerRegistry.RegisterForNavigation<PrenotazionePeriodicaOra>();
+            containerRegistry.RegisterForNavigation<PrenotazionePeriodicaConferma>();
             containerRegistry.RegisterDialog<DialogPrefissi, DialogPrefissiViewModel>();
         }
 

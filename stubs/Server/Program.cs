@@ -17,6 +17,7 @@ namespace Garvonia.Server
         {
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+            builder.Services.AddSignalR();
             var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
             // The store is a service too, so a test can read what the calls left in it.
             builder.Services.AddSingleton(store);
@@ -45,6 +46,7 @@ namespace Garvonia.Server
             Ecommerce.Map(app, store);
             Documenti.Map(app, store);
             Social.Map(app, store);
+            Prenotazioni.Map(app, store);
             return app;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -39,6 +40,19 @@ namespace Garvonia.Services
         string UrlFile(int idCliente, string percorso);
 
         Task InviaFeedback(int idCliente, string tipo, string testo);
+
+        Task<List<Disponibilita>> GetDisponibilita(int idNegozio, DateTime data, IEnumerable<int> prestazioni);
+
+        /// <summary>The booking; null when the time was taken in the meantime.</summary>
+        Task<Prenotazione> Prenota(int idNegozio, int idCliente, DateTimeOffset dataOra, IEnumerable<int> prestazioni, string note);
+
+        Task<EsitoPeriodica> PrenotaPeriodica(int idNegozio, int idCliente, int frequenzaSettimane, DayOfWeek giorno, TimeSpan ora, IEnumerable<int> prestazioni);
+
+        Task<List<Prenotazione>> GetPrenotazioni(int idCliente);
+
+        Task CancellaPrenotazione(int idPrenotazione);
+
+        Task ListaAttesa(int idNegozio, int idCliente, DateTime data, IEnumerable<int> prestazioni);
     }
 
     /// <summary>The server's API (JSON, camelCase), one method per call.</summary>
@@ -92,5 +106,31 @@ namespace Garvonia.Services
             if (!risposta.IsSuccessStatusCode)
                 throw new HttpRequestException(await risposta.Content.ReadAsStringAsync());
         }
+
+        public Task<List<Disponibilita>> GetDisponibilita(int idNegozio, DateTime data, IEnumerable<int> prestazioni) =>
+            _http.GetFromJsonAsync<List<Disponibilita>>($"api/negozi/{idNegozio}/disponibilita?data={data:yyyy-MM-dd}&prestazioni={string.Join(",", prestazioni)}", Json);
+
+        public async Task<Prenotazione> Prenota(int idNegozio, int idCliente, DateTimeOffset dataOra, IEnumerable<int> prestazioni, string note)
+        {
+            var risposta = await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/prenotazioni", new { idCliente, dataOra, prestazioni, note }, Json);
+            if (risposta.StatusCode == HttpStatusCode.Conflict)
+                return null;
+            risposta.EnsureSuccessStatusCode();
+            return await risposta.Content.ReadFromJsonAsync<Prenotazione>(Json);
+        }
+
+        public async Task<EsitoPeriodica> PrenotaPeriodica(int idNegozio, int idCliente, int frequenzaSettimane, DayOfWeek giorno, TimeSpan ora, IEnumerable<int> prestazioni)
+        {
+            var risposta = await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/prenotazioni-periodiche", new { idCliente, frequenzaSettimane, giorno, ora, prestazioni }, Json);
+            risposta.EnsureSuccessStatusCode();
+            return await risposta.Content.ReadFromJsonAsync<EsitoPeriodica>(Json);
+        }
+
+        public Task<List<Prenotazione>> GetPrenotazioni(int idCliente) => _http.GetFromJsonAsync<List<Prenotazione>>($"api/clienti/{idCliente}/prenotazioni", Json);
+
+        public async Task CancellaPrenotazione(int idPrenotazione) => (await _http.DeleteAsync($"api/prenotazioni/{idPrenotazione}")).EnsureSuccessStatusCode();
+
+        public async Task ListaAttesa(int idNegozio, int idCliente, DateTime data, IEnumerable<int> prestazioni) =>
+            (await _http.PostAsJsonAsync($"api/negozi/{idNegozio}/lista-attesa", new { idCliente, data, prestazioni }, Json)).EnsureSuccessStatusCode();
     }
 }

@@ -91,7 +91,7 @@ namespace Garvonia.Tests
             Tocca(profilo, T("PagamentoAllaConsegna"));
             Tocca(profilo, T("Salva"));
             var fine = await Pagina<FineOrdine>();
-            Assert.True(Vm<FineOrdineViewModel>(fine).EmailSent);
+            await Attendi(() => Vm<FineOrdineViewModel>(fine).EmailSent, inviata => inviata);
 
             var store = server.Services.GetRequiredService<Store>();
             var ordine = store.Ordini.Single();
@@ -129,7 +129,8 @@ namespace Garvonia.Tests
 
             vm.DestinatarioProvincia = "mi";
             vm.SaveCommand.Execute();
-            Assert.True(Vm<FineOrdineViewModel>(await Pagina<FineOrdine>()).EmailSent);
+            var fine = await Pagina<FineOrdine>();
+            await Attendi(() => Vm<FineOrdineViewModel>(fine).EmailSent, inviata => inviata);
         }
 
         [Fact]

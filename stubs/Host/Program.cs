@@ -14,7 +14,6 @@ namespace Garvonia.Host
         {
             HeadlessPlatform.Init();
             var app = new App();
-            HeadlessPlatform.LoadApplication(app);
             app.PageAppearing += async (s, page) =>
             {
                 await Task.Delay(1500);
@@ -22,6 +21,7 @@ namespace Garvonia.Host
                 foreach (var text in Texts(page).Where(t => !string.IsNullOrWhiteSpace(t)))
                     Console.WriteLine($"   {text}");
             };
+            HeadlessPlatform.LoadApplication(app);
             Console.ReadLine();
         }
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Garvonia.Helpers;
 using Prism.Mvvm;
 using Xamarin.Forms;
 
@@ -43,5 +45,19 @@ namespace Garvonia.Models
                 opzione.ColorePeriodo = scelto ? oro : Color.White;
             }
         }
+    }
+
+    /// <summary>A way to sort the shop's services, and the key it sorts by.</summary>
+    public class OrdinamentoPrestazioni : Ordinamento
+    {
+        public Func<Prestazione, object> Chiave { get; set; }
+
+        /// <summary>By name, by price, by duration.</summary>
+        public static List<OrdinamentoPrestazioni> Opzioni() => new List<OrdinamentoPrestazioni>
+        {
+            new OrdinamentoPrestazioni { descrizione = Traduzioni.Get("Nome"), Chiave = p => p.Descrizione },
+            new OrdinamentoPrestazioni { descrizione = Traduzioni.Get("Prezzo"), Chiave = p => p.Prezzo },
+            new OrdinamentoPrestazioni { descrizione = Traduzioni.Get("Durata"), Chiave = p => p.NMinuti }
+        };
     }
 }

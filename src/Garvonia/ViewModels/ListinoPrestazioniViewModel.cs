@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Garvonia.Helpers;
 using Garvonia.Models;
 using Garvonia.Services;
 using Prism.Commands;
@@ -13,26 +11,15 @@ namespace Garvonia.ViewModels
     /// <summary>The shop's price list, sorted by name, price or duration; a service opens its detail.</summary>
     public class ListinoPrestazioniViewModel : ViewModelBase
     {
-        /// <summary>A sort option and the key it sorts by.</summary>
-        public class OrdinamentoListino : Ordinamento
-        {
-            public Func<Prestazione, object> Chiave { get; set; }
-        }
-
         List<Prestazione> _prestazioni;
         List<Prestazione> _listaDaVisualizzare;
         bool _isRefreshing;
-        OrdinamentoListino _ordinamento;
+        OrdinamentoPrestazioni _ordinamento;
 
         public ListinoPrestazioniViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
-            ListaOrdinamenti = new List<OrdinamentoListino>
-            {
-                new OrdinamentoListino { descrizione = Traduzioni.Get("Nome"), Chiave = p => p.Descrizione },
-                new OrdinamentoListino { descrizione = Traduzioni.Get("Prezzo"), Chiave = p => p.Prezzo },
-                new OrdinamentoListino { descrizione = Traduzioni.Get("Durata"), Chiave = p => p.NMinuti }
-            };
-            SelectOrdinamentoCommand = new DelegateCommand<OrdinamentoListino>(Ordina);
+            ListaOrdinamenti = OrdinamentoPrestazioni.Opzioni();
+            SelectOrdinamentoCommand = new DelegateCommand<OrdinamentoPrestazioni>(Ordina);
             RefreshCommand = new DelegateCommand(async () =>
             {
                 await Carica();
@@ -43,7 +30,7 @@ namespace Garvonia.ViewModels
             Ordina(ListaOrdinamenti[0]);
         }
 
-        public List<OrdinamentoListino> ListaOrdinamenti { get; }
+        public List<OrdinamentoPrestazioni> ListaOrdinamenti { get; }
 
         public List<Prestazione> ListaDaVisualizzare
         {
@@ -57,7 +44,7 @@ namespace Garvonia.ViewModels
             set => SetProperty(ref _isRefreshing, value);
         }
 
-        public DelegateCommand<OrdinamentoListino> SelectOrdinamentoCommand { get; }
+        public DelegateCommand<OrdinamentoPrestazioni> SelectOrdinamentoCommand { get; }
         public DelegateCommand RefreshCommand { get; }
         public DelegateCommand<Prestazione> SelectItemCommand { get; }
 
@@ -74,7 +61,7 @@ namespace Garvonia.ViewModels
             Ordina(_ordinamento);
         });
 
-        void Ordina(OrdinamentoListino ordinamento)
+        void Ordina(OrdinamentoPrestazioni ordinamento)
         {
             _ordinamento = ordinamento;
             Ordinamento.Scegli(ListaOrdinamenti, ordinamento);

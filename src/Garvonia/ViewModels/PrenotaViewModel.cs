@@ -18,17 +18,17 @@ namespace Garvonia.ViewModels
         bool _isRefreshing;
         List<Prestazione> _listaDaVisualizzare = new List<Prestazione>();
         List<Step> _listaSteps;
-        Ordinamento _ordinamento;
+        OrdinamentoPrestazioni _ordinamento;
 
         public PrenotaViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
-            ListaOrdinamenti = new[] { "Nome", "Prezzo", "Durata" }.Select(k => new Ordinamento { descrizione = Traduzioni.Get(k) }).ToList();
+            ListaOrdinamenti = OrdinamentoPrestazioni.Opzioni();
             SelectItemCommand = new DelegateCommand<Prestazione>(p =>
             {
                 p.Attivo = !p.Attivo;
                 AggiornaAvanti();
             });
-            OrdinamentoCommand = new DelegateCommand<Ordinamento>(o =>
+            OrdinamentoCommand = new DelegateCommand<OrdinamentoPrestazioni>(o =>
             {
                 _ordinamento = o;
                 Ordinamento.Scegli(ListaOrdinamenti, o);
@@ -53,7 +53,7 @@ namespace Garvonia.ViewModels
             }
         }
 
-        public List<Ordinamento> ListaOrdinamenti { get; }
+        public List<OrdinamentoPrestazioni> ListaOrdinamenti { get; }
 
         public List<Step> ListaStepsDaVisualizzare
         {
@@ -78,7 +78,7 @@ namespace Garvonia.ViewModels
             Scelte.Count, Scelte.Sum(p => p.NMinuti), Scelte.Sum(p => p.Prezzo));
 
         public DelegateCommand<Prestazione> SelectItemCommand { get; }
-        public DelegateCommand<Ordinamento> OrdinamentoCommand { get; }
+        public DelegateCommand<OrdinamentoPrestazioni> OrdinamentoCommand { get; }
         public DelegateCommand AvantiCommand { get; }
         public DelegateCommand RefreshCommand { get; }
 
@@ -101,13 +101,7 @@ namespace Garvonia.ViewModels
             AggiornaAvanti();
         });
 
-        List<Prestazione> Ordina(List<Prestazione> lista) => ListaOrdinamenti.IndexOf(_ordinamento) switch
-        {
-            0 => lista.OrderBy(p => p.Descrizione).ToList(),
-            1 => lista.OrderBy(p => p.Prezzo).ToList(),
-            2 => lista.OrderBy(p => p.NMinuti).ToList(),
-            _ => lista
-        };
+        List<Prestazione> Ordina(List<Prestazione> lista) => _ordinamento == null ? lista : lista.OrderBy(_ordinamento.Chiave).ToList();
 
         void AggiornaAvanti()
         {

@@ -14,11 +14,10 @@ namespace Garvonia.ViewModels
         DateTimeOffset _data;
         List<RigaDocumento> _listaDaVisualizzare;
         bool _listaVuota;
-        bool _caricando;
 
         public DettaglioDocumentoViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
-            RefreshCommand = new DelegateCommand(Carica);
+            RefreshCommand = CreaRefreshCommand(Carica);
         }
 
         public DateTimeOffset Data
@@ -49,12 +48,8 @@ namespace Garvonia.ViewModels
             Carica();
         }
 
-        /// <summary>Once at a time: IsWaiting turning true makes the page's RefreshView run RefreshCommand too.</summary>
         async void Carica()
         {
-            if (_caricando)
-                return;
-            _caricando = true;
             await Esegui(async () =>
             {
                 var documento = await Api.GetDocumento(_documento.Id);
@@ -62,7 +57,6 @@ namespace Garvonia.ViewModels
                 ListaDaVisualizzare = documento.Righe;
                 ListaVuota = documento.Righe.Count == 0;
             });
-            _caricando = false;
         }
     }
 }

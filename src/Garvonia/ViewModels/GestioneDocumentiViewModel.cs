@@ -11,11 +11,10 @@ namespace Garvonia.ViewModels
     {
         List<DocumentoPerElenco> _listaDaVisualizzare;
         bool _listaVuota;
-        bool _caricando;
 
         public GestioneDocumentiViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
-            RefreshCommand = new DelegateCommand(Carica);
+            RefreshCommand = CreaRefreshCommand(Carica);
             SelectItemCommand = new DelegateCommand<DocumentoPerElenco>(documento =>
                 NavigationService.NavigateAsync("DettaglioDocumento", new NavigationParameters { { "Documento", documento } }));
             AddCommand = new DelegateCommand(() => NavigationService.NavigateAsync("ListinoArticoli"));
@@ -39,18 +38,13 @@ namespace Garvonia.ViewModels
 
         public override void OnNavigatedTo(INavigationParameters parameters) => Carica();
 
-        /// <summary>Once at a time: IsWaiting turning true makes the page's RefreshView run RefreshCommand too.</summary>
         async void Carica()
         {
-            if (_caricando)
-                return;
-            _caricando = true;
             await Esegui(async () =>
             {
                 ListaDaVisualizzare = await Api.GetDocumenti(Settings.IdCliente);
                 ListaVuota = ListaDaVisualizzare.Count == 0;
             });
-            _caricando = false;
         }
     }
 }

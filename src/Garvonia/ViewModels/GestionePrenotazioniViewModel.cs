@@ -14,15 +14,10 @@ namespace Garvonia.ViewModels
     public class GestionePrenotazioniViewModel : ViewModelBase
     {
         List<Prenotazione> _listaDaVisualizzare = new List<Prenotazione>();
-        bool _inCorso;
 
         public GestionePrenotazioniViewModel(INavigationService navigationService, IApiService api) : base(navigationService, api)
         {
-            RefreshCommand = new DelegateCommand(() =>
-            {
-                if (!_inCorso)
-                    Carica();
-            });
+            RefreshCommand = CreaRefreshCommand(Carica);
             SelectItemCommand = new DelegateCommand<Prenotazione>(Cancella);
             AddCommand = new DelegateCommand(() => NavigationService.NavigateAsync("Prenota"));
         }
@@ -47,21 +42,7 @@ namespace Garvonia.ViewModels
 
         public override void OnNavigatedTo(INavigationParameters parameters) => Carica();
 
-        async void Carica() => await Lavora(async () => ListaDaVisualizzare = await Api.GetPrenotazioni(Settings.IdCliente));
-
-        /// <summary>A call to the server; the list binds IsWaiting to its pull-to-refresh, which then runs RefreshCommand: only a pull must load.</summary>
-        async Task<bool> Lavora(Func<Task> lavoro)
-        {
-            _inCorso = true;
-            try
-            {
-                return await Esegui(lavoro);
-            }
-            finally
-            {
-                _inCorso = false;
-            }
-        }
+        async void Carica() => await Esegui(async () => ListaDaVisualizzare = await Api.GetPrenotazioni(Settings.IdCliente));
 
         async void Cancella(Prenotazione prenotazione)
         {
@@ -73,7 +54,7 @@ namespace Garvonia.ViewModels
             }
             var testo = string.Format(Traduzioni.Get("ConfermaCancellazione"), prenotazione.Prestazione, prenotazione.DataOra.ToString("dd/MM/yyyy HH:mm"));
             if (await UserDialogs.Instance.ConfirmAsync(testo, titolo, Traduzioni.Get("Conferma"), Traduzioni.Get("Annulla"))
-                && await Lavora(() => Api.CancellaPrenotazione(prenotazione.Id)))
+                && await Esegui(() => Api.CancellaPrenotazione(prenotazione.Id)))
                 Carica();
         }
     }

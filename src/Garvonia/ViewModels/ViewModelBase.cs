@@ -13,6 +13,7 @@ namespace Garvonia.ViewModels
     public class ViewModelBase : BindableBase, INavigationAware
     {
         bool _isWaiting;
+        bool _inCorso;
 
         public ViewModelBase(INavigationService navigationService, IApiService api)
         {
@@ -46,6 +47,7 @@ namespace Garvonia.ViewModels
         /// <summary>Runs a call to the server while IsWaiting; a failure is told to the customer.</summary>
         protected async Task<bool> Esegui(Func<Task> lavoro)
         {
+            _inCorso = true;
             IsWaiting = true;
             try
             {
@@ -60,7 +62,18 @@ namespace Garvonia.ViewModels
             finally
             {
                 IsWaiting = false;
+                _inCorso = false;
             }
         }
+
+        /// <summary>
+        /// For a list whose pull-to-refresh is bound two-way to IsWaiting: the list runs its refresh command
+        /// when IsWaiting turns true, so a refresh only loads when no call is running (a real pull).
+        /// </summary>
+        protected DelegateCommand CreaRefreshCommand(Action carica) => new DelegateCommand(() =>
+        {
+            if (!_inCorso)
+                carica();
+        });
     }
 }

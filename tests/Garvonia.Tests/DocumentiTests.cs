@@ -9,8 +9,6 @@ using Garvonia.Server;
 using Garvonia.ViewModels;
 using Garvonia.Views;
 using Garvonia.Views.Capital;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -24,10 +22,8 @@ namespace Garvonia.Tests
         /// <summary>A server of these tests, whose store they fill with orders (nothing here makes one).</summary>
         static readonly Lazy<(string Url, Store Store)> Privato = new Lazy<(string, Store)>(() =>
         {
-            var server = Garvonia.Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().Wait();
-            return (server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/",
-                server.Services.GetRequiredService<Store>());
+            var server = ServerPrivato();
+            return (Indirizzo(server), server.Services.GetRequiredService<Store>());
         });
 
         [Fact]

@@ -10,9 +10,6 @@ using Garvonia.Services;
 using Garvonia.ViewModels;
 using Garvonia.Views;
 using Garvonia.Views.Capital;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Forms;
 using Xunit;
@@ -84,7 +81,7 @@ namespace Garvonia.Tests
         [Fact]
         public async Task UnOrdineDallePagineArrivaAlServerEIlCarrelloSiSvuota()
         {
-            await using var server = await ServerPrivato();
+            await using var server = ServerPrivato();
             var listino = await ApriListino(Indirizzo(server));
             await Aggiungi(listino, "Shampoo rinforzante", piu: 2);
             var profilo = await ApriProfilo(listino);
@@ -136,7 +133,7 @@ namespace Garvonia.Tests
         [Fact]
         public async Task LeRigheHannoIlPrezzoInOffertaELoScontoEUnCarrelloVuotoERifiutato()
         {
-            await using var server = await ServerPrivato();
+            await using var server = ServerPrivato();
             var http = new HttpClient { BaseAddress = new Uri(Indirizzo(server)) };
             var righe = new[] { new { idArticolo = 1, quantita = 2 }, new { idArticolo = 3, quantita = 1 } };
             var risposta = await http.PostAsJsonAsync("api/negozi/1/ordini", new { idCliente = 7, righe, pagamento = "Pagamento in negozio" });
@@ -153,7 +150,7 @@ namespace Garvonia.Tests
         [Fact]
         public async Task SeIlServerNonRispondeFineOrdineDiceCheLOrdineEFallito()
         {
-            await using var server = await ServerPrivato();
+            await using var server = ServerPrivato();
             var listino = await ApriListino(Indirizzo(server));
             await Aggiungi(listino, "Olio da barba");
             var profilo = await ApriProfilo(listino);
@@ -173,15 +170,6 @@ namespace Garvonia.Tests
         static T Vm<T>(Page pagina) => (T)pagina.BindingContext;
 
         static string[] Descrizioni(ListinoArticoliViewModel vm) => vm.ListaDaVisualizzare.Select(a => a.Descrizione).ToArray();
-
-        static async Task<WebApplication> ServerPrivato()
-        {
-            var server = Garvonia.Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            await server.StartAsync();
-            return server;
-        }
-
-        static string Indirizzo(WebApplication server) => server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
 
         /// <summary>A fresh install (on that server, else the shared one) that opens the products of the shop.</summary>
         static async Task<ListinoArticoli> ApriListino(string server = null)

@@ -9,8 +9,6 @@ using Garvonia.ViewModels;
 using Garvonia.Views;
 using Garvonia.Views.Capital;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
@@ -22,7 +20,7 @@ namespace Garvonia.Tests
     /// <summary>Points and prizes, on a server of their own whose store the tests give orders, bookings and deliveries.</summary>
     public class PremiTests
     {
-        static readonly WebApplication Privato = AvviaPrivato();
+        static readonly WebApplication Privato = ServerPrivato();
 
         static Store Store => Privato.Services.GetRequiredService<Store>();
 
@@ -84,18 +82,11 @@ namespace Garvonia.Tests
             Assert.Equal(new[] { true, false }, (await MieiPremi(main, "Rasatura omaggio")).Spunte);
         }
 
-        static WebApplication AvviaPrivato()
-        {
-            var server = Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().Wait();
-            return server;
-        }
-
         /// <summary>A fresh install that talks to the private server, with the shop chosen on Capital.</summary>
         static async Task<MainPage> ApriNegozio(string negozio)
         {
             var condiviso = Telefono.Server;
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Privato.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/");
+            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Indirizzo(Privato));
             try
             {
                 await Avvia();

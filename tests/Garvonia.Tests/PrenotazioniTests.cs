@@ -79,7 +79,7 @@ namespace Garvonia.Tests
         [Fact]
         public async Task GliOrariRispettanoAperturaDurataEPrenotazioni()
         {
-            var server = AvviaServer();
+            var server = Indirizzo(ServerPrivato());
             var sabato = Prossimo(DayOfWeek.Saturday);
             var trenta = await Liberi(server, 2, sabato, 11);
             Assert.Equal(Enumerable.Range(0, 15).Select(i => (DateTimeOffset)sabato.AddHours(9).AddMinutes(15 * i)), trenta);

@@ -8,8 +8,6 @@ using Garvonia.Server;
 using Garvonia.ViewModels;
 using Garvonia.Views;
 using Garvonia.Views.Capital;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
@@ -54,9 +52,8 @@ namespace Garvonia.Tests
         [Fact]
         public async Task OgniTipoDiFeedbackArrivaAlServerEQuelloVuotoERifiutato()
         {
-            var server = Garvonia.Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            await server.StartAsync();
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/");
+            var server = ServerPrivato();
+            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Indirizzo(server));
             try
             {
                 var main = await ApriNegozio("Forbici d'Oro");

@@ -22,7 +22,7 @@ namespace Garvonia.Tests
         /// <summary>This run's own phone storage (preferences), apart from the user's and other runs'.</summary>
         static readonly string Dati = ImpostaDati();
 
-        public static readonly string Server = AvviaServer();
+        public static readonly string Server = Indirizzo(ServerPrivato());
 
         /// <summary>What the dialogs said; a confirmation answers Conferma.</summary>
         public static readonly Dialoghi Dialoghi = new Dialoghi();
@@ -62,12 +62,15 @@ namespace Garvonia.Tests
         }
 
         /// <summary>A server of its own, with the store as data.json has it.</summary>
-        public static string AvviaServer()
+        public static WebApplication ServerPrivato()
         {
             var server = Garvonia.Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
             server.StartAsync().Wait();
-            return server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
+            return server;
         }
+
+        public static string Indirizzo(WebApplication server) =>
+            server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
 
         /// <summary>The page on top, once it is a T.</summary>
         public static Task<T> Pagina<T>() where T : Page => Attendi(() => PaginaInCima as T, p => p != null);

@@ -67,6 +67,7 @@ namespace Garvonia.Views
             base.OnAppearing();
             // Back on this page, what a tap disabled before leaving it is enabled again.
             ClosePopupSocial_Tapped(this, EventArgs.Empty);
+            BarraNavigazione.AbilitaTab();
         }
 
         protected override void OnDisappearing()

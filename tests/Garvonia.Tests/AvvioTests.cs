@@ -45,6 +45,19 @@ namespace Garvonia.Tests
             Assert.True(tile.IsEnabled);
         }
 
+        [Fact]
+        public async Task UnTabDellaBarraRiapreLaSuaPaginaDopoIlRitorno()
+        {
+            var main = await ApriNegozio("Barberia Navigli");
+            for (var volta = 0; volta < 2; volta++)
+            {
+                Tocca(main, Traduzioni("Documenti"));
+                var documenti = await Pagina<MieiDocumenti>();
+                ((MieiDocumentiViewModel)documenti.BindingContext).BackCommand.Execute();
+                await Pagina<MainPage>();
+            }
+        }
+
         static string Traduzioni(string chiave) => Garvonia.Helpers.Traduzioni.Get(chiave);
     }
 }

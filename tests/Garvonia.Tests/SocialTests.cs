@@ -26,7 +26,7 @@ namespace Garvonia.Tests
             var barra = (TabbedNavigationBarViewModel)barraView.BindingContext;
             await Attendi(() => barra.BachecaNotificaActive, attivo => attivo);
             int Pallini() => Elementi(barraView).OfType<CachedImage>().Count(i => i.IsVisible && i.WidthRequest == 7);
-            var pallini = Pallini();
+            await Attendi(Pallini, n => n == 4);
 
             var bacheca = await ApriSocial<Bacheca>(main, "BoxViewCmd1");
             var web = Elementi(bacheca).OfType<WebView>().Single();
@@ -34,7 +34,7 @@ namespace Garvonia.Tests
             ((BachecaViewModel)bacheca.BindingContext).BackCommand.Execute();
             await Pagina<MainPage>();
             Assert.False(barra.BachecaNotificaActive);
-            Assert.Equal(pallini - 4, Pallini());
+            Assert.Equal(0, Pallini());
         }
 
         [Fact]

@@ -111,9 +111,11 @@ namespace Garvonia.Tests
         public static IEnumerable<string> Testi(Element root) =>
             Elementi(root).OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t));
 
-        /// <summary>Taps the view: its tap gestures run as on the phone.</summary>
+        /// <summary>Taps the view: its tap gestures run as on the phone, where a disabled view takes no touch.</summary>
         public static void Tocca(View view)
         {
+            if (!view.IsEnabled)
+                return;
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                 tap.SendTapped(view);
         }

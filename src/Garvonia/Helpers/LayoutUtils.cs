@@ -24,8 +24,10 @@ namespace Garvonia.Helpers
             var contentPage = (ContentPage)page;
             var griglia = new Grid { RowSpacing = 0, RowDefinitions = { new RowDefinition(), new RowDefinition { Height = 70 } } };
             griglia.Children.Add(contentPage.Content, 0, 0);
-            griglia.Children.Add(new TabbedNavigationBar(), 0, 1);
+            var barra = new TabbedNavigationBar();
+            griglia.Children.Add(barra, 0, 1);
             contentPage.Content = griglia;
+            page.Appearing += (s, e) => barra.AbilitaTab();
         }
     }
 }

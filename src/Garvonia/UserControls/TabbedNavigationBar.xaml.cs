@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System;
 using Xamarin.Essentials;
+using Garvonia.ViewModels;
 
 namespace Garvonia.UserControls
 {
@@ -12,8 +13,18 @@ namespace Garvonia.UserControls
 			// Named elements are only assigned by InitializeComponent, so the IsEnabled writes
 			// below must come after it.
 			InitializeComponent();
-            
-			// Every tab starts tappable, with each image and its caption enabled as a pair.
+			AbilitaTab();
+
+			// The dots are loaded once their images and bindings exist.
+			((TabbedNavigationBarViewModel)BindingContext).Carica();
+        }
+
+		/// <summary>
+		/// Every tab tappable, with each image and its caption enabled as a pair: at the start, and each
+		/// time the page that holds the bar appears again after a tap disabled a tab.
+		/// </summary>
+		public void AbilitaTab()
+		{
 			ImageCommand1IsEnabled.IsEnabled = true;
 			ImageCommand2IsEnabled.IsEnabled = true;
 			ImageCommand3IsEnabled.IsEnabled = true;
@@ -23,8 +34,7 @@ namespace Garvonia.UserControls
 			StackLayoutCommand2IsEnabled.IsEnabled = true;
 			StackLayoutCommand3IsEnabled.IsEnabled = true;
 			StackLayoutCommand4IsEnabled.IsEnabled = true;
-
-        }
+		}
 
 		/// <summary>
 		/// A tab's image and caption run the same command, so both are disabled together. Disabling

@@ -22,6 +22,11 @@ namespace Garvonia.ViewModels
             Command2 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiDocumenti"));
             Command3 = new DelegateCommand(() => NavigationService.NavigateAsync("SituazionePremi"));
             Command4 = new DelegateCommand(() => NavigationService.NavigateAsync("MieiPremi"));
+        }
+
+        /// <summary>Asks the server for the two dots; the bar calls it once it is built.</summary>
+        public void Carica()
+        {
             CaricaNotificaPremi();
             CaricaBacheca();
         }

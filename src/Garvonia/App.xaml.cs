@@ -64,11 +64,11 @@ namespace Garvonia
             if (Settings.IdCliente == 0)
                 Settings.IdCliente = await Container.Resolve<IApiService>().CreaCliente();
             if (ID_BarbiereAppPersonalizzata == 0)
-                await NavigationService.NavigateAsync("NavigationPage/Capital");
+                await NavigationService.NavigateAsync("/NavigationPage/Capital");
             else
             {
                 Settings.IdNegozio = ID_BarbiereAppPersonalizzata;
-                await NavigationService.NavigateAsync("NavigationPage/MainPage");
+                await NavigationService.NavigateAsync("/NavigationPage/MainPage");
             }
         }
     }

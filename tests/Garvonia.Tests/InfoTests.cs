@@ -28,7 +28,10 @@ namespace Garvonia.Tests
             Assert.Contains("Navigli Barber", testi);
 
             Tocca(about, "Versione 1.0.0");
-            await Pagina<Capital>();
+            var capital = await Pagina<Capital>();
+            var navigazione = Application.Current.MainPage.Navigation;
+            Assert.Empty(navigazione.ModalStack);
+            Assert.Equal(new Page[] { capital }, navigazione.NavigationStack);
             Assert.Equal(0, Preferences.Get("IdNegozio", 0));
             Assert.NotEqual(cliente, await Attendi(() => Preferences.Get("IdCliente", 0), id => id != 0));
         }

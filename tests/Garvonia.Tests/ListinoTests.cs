@@ -62,6 +62,13 @@ namespace Garvonia.Tests
             Tocca(Lista(listino), "Colore");
             var senzaFoto = await Attendi(() => PaginaInCima as DettaglioPrestazione, p => p != null && Visibili(p).Contains("Colore"));
             Assert.DoesNotContain(Elementi(senzaFoto).OfType<CarouselView>(), c => c.IsVisible);
+            Assert.Equal(new[] { "da 35,00", "€" }, Visibili(senzaFoto).SkipWhile(t => t != "Colore").Skip(1).Take(2));
+
+            ((DettaglioPrestazioneViewModel)senzaFoto.BindingContext).BackCommand.Execute();
+            await Pagina<ListinoPrestazioni>();
+            Tocca(Lista(listino), "Barba");
+            var intervallo = await Attendi(() => PaginaInCima as DettaglioPrestazione, p => p != null && Visibili(p).Contains("Barba"));
+            Assert.Equal(new[] { "da 12,00 € a 18,00", "€" }, Visibili(intervallo).SkipWhile(t => t != "Barba").Skip(1).Take(2));
         }
 
         [Fact]

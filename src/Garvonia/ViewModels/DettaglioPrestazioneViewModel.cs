@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Garvonia.Helpers;
 using Garvonia.Models;
 using Garvonia.Services;
 using Prism.Navigation;
@@ -18,7 +19,22 @@ namespace Garvonia.ViewModels
 
         public string Immagine => _prestazione?.Immagine;
         public string Descrizione => _prestazione?.Descrizione;
-        public string Prezzo => _prestazione?.Prezzo.ToString("N2", new CultureInfo("it-IT"));
+
+        /// <summary>As on the price list: "da X € a Y" for a range, "da X" for a starting price, else the price; the page adds "€".</summary>
+        public string Prezzo
+        {
+            get
+            {
+                if (_prestazione == null)
+                    return null;
+                var italiano = new CultureInfo("it-IT");
+                var prezzo = _prestazione.Prezzo.ToString("N2", italiano);
+                if (_prestazione.IsVisiblePrezzoIntervallo)
+                    return $"{Traduzioni.Get("Da")} {prezzo} € {Traduzioni.Get("A")} {_prestazione.PrezzoMax.ToString("N2", italiano)}";
+                return _prestazione.IsVisiblePrezzoApartireDa ? $"{Traduzioni.Get("Da")} {prezzo}" : prezzo;
+            }
+        }
+
         public int NMinuti => _prestazione?.NMinuti ?? 0;
         public string DescrizioneLunga => _prestazione?.DescrizioneLunga;
         public List<PrestazioneFoto> ListaFoto { get; private set; }

@@ -76,6 +76,24 @@ namespace Garvonia.Tests
             Tocca(articolo, "+");
             Tocca(articolo, T("AggiungiAlCarrello"));
             await Attendi(() => Testi(carrello).ToList(), t => t.Contains(Euro(54.5m)));
+
+            Tocca(carrello, "Cera opaca");
+            articolo = await Pagina<ArticoloSuggerito>();
+            await Attendi(() => Vm<ArticoloSuggeritoViewModel>(articolo).Quantita, q => q == 3);
+            for (var i = 0; i < 4; i++)
+                Tocca(articolo, "-");
+            Tocca(articolo, T("AggiungiAlCarrello"));
+            await Attendi(() => Testi(carrello).ToList(), t => !t.Contains("Cera opaca"));
+            Assert.Equal(new[] { (3, 1) }, new CarrelloService().Righe.Select(r => (r.IdArticolo, r.Quantita)));
+            Assert.Equal(Euro(18.5m), Vm<CarrelloViewModel>(carrello).Totale.ToString("0.00"));
+
+            Vm<CarrelloViewModel>(carrello).BackCommand.Execute();
+            await Attendi(() => Vm<ListinoArticoliViewModel>(listino).NRigheCarrello, n => n == 1);
+            Tocca(listino, "Cera opaca");
+            articolo = await Pagina<ArticoloSuggerito>();
+            await Attendi(() => Vm<ArticoloSuggeritoViewModel>(articolo).Articolo, a => a != null);
+            Tocca(articolo, "-");
+            Assert.Equal(1, Vm<ArticoloSuggeritoViewModel>(articolo).Quantita);
         }
 
         [Fact]
@@ -159,6 +177,7 @@ namespace Garvonia.Tests
             Tocca(profilo, T("Salva"));
             var fine = await Pagina<FineOrdine>();
             Assert.False(Vm<FineOrdineViewModel>(fine).EmailSent);
+            Assert.Equal("Fine ordine", Testi(fine).First());
             Assert.Contains(T("OrdineFallito"), Testi(fine));
             Assert.Single(new CarrelloService().Righe);
         }

@@ -15,7 +15,7 @@ namespace Garvonia.Services
         /// <summary>The "pagamento merce" chosen last (its description), or null.</summary>
         string Pagamento { get; set; }
 
-        /// <summary>Puts the product into the cart with that quantity (a line per product).</summary>
+        /// <summary>Puts the product into the cart with that quantity (a line per product); 0 takes its line out.</summary>
         void Metti(Articolo articolo, int quantita);
 
         void Salva(List<RigaCarrello> righe);
@@ -49,6 +49,8 @@ namespace Garvonia.Services
                 righe.Add(riga = new RigaCarrello { IdArticolo = articolo.Id, Descrizione = articolo.Descrizione, Immagine = articolo.Immagine });
             riga.Prezzo = articolo.Prezzo;
             riga.Quantita = quantita;
+            if (quantita == 0)
+                righe.Remove(riga);
             Salva(righe);
         }
 

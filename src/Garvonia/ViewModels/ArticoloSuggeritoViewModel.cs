@@ -23,7 +23,8 @@ namespace Garvonia.ViewModels
             ListaPagamentoMerce = carrello.OpzioniPagamento();
             _pagamento = ListaPagamentoMerce.Find(o => o.descrizione == carrello.Pagamento);
             PiuCommand = new DelegateCommand(() => Quantita++);
-            MenoCommand = new DelegateCommand(() => Quantita = Math.Max(1, Quantita - 1));
+            // A product already in the cart can go down to 0, which takes it out; a new one starts from 1.
+            MenoCommand = new DelegateCommand(() => Quantita = Math.Max(_carrello.Righe.Exists(r => r.IdArticolo == Articolo?.Id) ? 0 : 1, Quantita - 1));
             SelectPagamentoMerceCommand = new DelegateCommand<Ordinamento>(o => Ordinamento.Scegli(ListaPagamentoMerce, _pagamento = o));
             SelectItemCommand = new DelegateCommand<Articolo>(a => NavigationService.NavigateAsync("ArticoloSuggerito", new NavigationParameters { { "IdArticolo", a.Id } }));
             AggiungiCommand = new DelegateCommand(Aggiungi);

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Garvonia.Models;
 using Garvonia.ViewModels;
 using Garvonia.Views;
+using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.SfCalendar.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -165,26 +166,32 @@ namespace Garvonia.Tests
         [Fact]
         public async Task UnaPrenotazioneAMenoDi24OreNonSiCancella()
         {
-            var main = await ApriNegozio("Forbici d'Oro");
-            var cliente = Preferences.Get("IdCliente", 0);
-            var vicini = new List<(int, DateTimeOffset, int)>();
-            foreach (var (negozio, servizio) in new[] { (1, 1), (2, 11), (3, 21) })
-                foreach (var data in new[] { DateTime.Today, DateTime.Today.AddDays(1) })
-                    vicini.AddRange((await Liberi(Sito, negozio, data, servizio)).Where(t => t < DateTimeOffset.Now.AddHours(23)).Select(t => (negozio, t, servizio)));
-            if (vicini.Count == 0)
-                return; // from Saturday evening to Sunday no shop is open within 24 hours
-            var (n, dataOra, s) = vicini[0];
-            var id = (await (await Prenota(Sito, n, cliente, dataOra, s)).Content.ReadFromJsonAsync<Prenotazione>()).Id;
-            Assert.Equal(HttpStatusCode.Conflict, (await Http.DeleteAsync($"{Sito}api/prenotazioni/{id}")).StatusCode);
+            await using var server = ServerPrivato();
+            var sito = Indirizzo(server);
+            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", sito);
+            try
+            {
+                var main = await ApriNegozio("Forbici d'Oro");
+                var cliente = Preferences.Get("IdCliente", 0);
+                // Two hours from now, every day: from Saturday evening to Sunday no shop has a free time within 24 hours.
+                var prenotazioni = server.Services.GetRequiredService<Garvonia.Server.Store>().Prenotazioni;
+                lock (prenotazioni)
+                    prenotazioni.Add(new Garvonia.Server.Prenotazione { Id = 1, IdNegozio = 2, IdCliente = cliente, DataOra = DateTimeOffset.Now.AddHours(2), NMinuti = 30, Prestazioni = new List<int> { 11 } });
+                Assert.Equal(HttpStatusCode.Conflict, (await Http.DeleteAsync($"{sito}api/prenotazioni/1")).StatusCode);
 
-            Tocca(main.FindByName<View>("ImageCommand1IsEnabled"));
-            var mie = await Pagina<GestionePrenotazioni>();
-            var vm = (GestionePrenotazioniViewModel)mie.BindingContext;
-            await Attendi(() => vm.ListaDaVisualizzare.Count, c => c == 1);
-            Assert.True(vm.ListaDaVisualizzare[0].Locked);
-            vm.SelectItemCommand.Execute(vm.ListaDaVisualizzare[0]);
-            Assert.Equal("Mancano meno di 24 ore: questa prenotazione non si può più cancellare", Messaggi.Last());
-            Assert.Single(await Http.GetFromJsonAsync<List<Prenotazione>>($"{Sito}api/clienti/{cliente}/prenotazioni"));
+                Tocca(main.FindByName<View>("ImageCommand1IsEnabled"));
+                var mie = await Pagina<GestionePrenotazioni>();
+                var vm = (GestionePrenotazioniViewModel)mie.BindingContext;
+                await Attendi(() => vm.ListaDaVisualizzare.Count, c => c == 1);
+                Assert.True(vm.ListaDaVisualizzare[0].Locked);
+                vm.SelectItemCommand.Execute(vm.ListaDaVisualizzare[0]);
+                Assert.Equal("Mancano meno di 24 ore: questa prenotazione non si può più cancellare", Messaggi.Last());
+                Assert.Single(await Http.GetFromJsonAsync<List<Prenotazione>>($"{sito}api/clienti/{cliente}/prenotazioni"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Telefono.Server);
+            }
         }
 
         static readonly HttpClient Http = new HttpClient();

@@ -106,7 +106,7 @@ namespace Garvonia.Tests
             Tocca(profilo, T("PagamentoAllaConsegna"));
             Tocca(profilo, T("Salva"));
             var fine = await Pagina<FineOrdine>();
-            await Attendi(() => Vm<FineOrdineViewModel>(fine).EmailSent, inviata => inviata);
+            await Attendi(() => Testi(fine).ToList(), t => t.Contains(T("InvioEmailAncheInSpam")));
 
             var store = server.Services.GetRequiredService<Store>();
             var ordine = store.Ordini.Single();
@@ -179,6 +179,7 @@ namespace Garvonia.Tests
             Assert.False(Vm<FineOrdineViewModel>(fine).EmailSent);
             Assert.Equal("Fine ordine", Testi(fine).First());
             Assert.Contains(T("OrdineFallito"), Testi(fine));
+            Assert.DoesNotContain(T("InvioEmailAncheInSpam"), Testi(fine));
             Assert.Single(new CarrelloService().Righe);
         }
 

@@ -60,16 +60,16 @@ namespace Garvonia.Tests
         public async Task IlPallinoCompareSoloQuandoUnPremioVintoAttendeLaConsegna()
         {
             var main = await ApriNegozio("Forbici d'Oro");
-            Assert.False(await Pallino(main));
+            await Pallino(main, false);
             Assert.Equal(new[] { "I miei premi", "Non hai ancora vinto premi" }, (await MieiPremi(main, "Non hai ancora vinto premi")).Testi);
 
             Ordine(2, 49.99m, 4);
             main = await Riapri(main, "Forbici d'Oro");
-            Assert.False(await Pallino(main));
+            await Pallino(main, false);
 
             Prenotazione(2, -2);
             main = await Riapri(main, "Forbici d'Oro");
-            Assert.True(await Pallino(main));
+            await Pallino(main, true);
             var vinto = DateTimeOffset.Now.AddDays(-2).ToString("dd/MM/yyyy");
             var (testi, spunte) = await MieiPremi(main, "Rasatura omaggio");
             Assert.Equal(new[] { "I miei premi", vinto, "Rasatura omaggio", "50 punti" }, testi);
@@ -78,7 +78,7 @@ namespace Garvonia.Tests
             lock (Store.Consegne)
                 Store.Consegne.Add(new Consegna(2, Settings.IdCliente, "Rasatura omaggio"));
             main = await Riapri(main, "Forbici d'Oro");
-            Assert.False(await Pallino(main));
+            await Pallino(main, false);
             Assert.Equal(new[] { true, false }, (await MieiPremi(main, "Rasatura omaggio")).Spunte);
         }
 
@@ -150,12 +150,12 @@ namespace Garvonia.Tests
             return (testi, spunte);
         }
 
-        /// <summary>Whether the tab bar shows the prize dot, once it has asked the server.</summary>
-        static async Task<bool> Pallino(MainPage main)
+        /// <summary>Waits until the tab bar has asked the server and shows the prize dot or not, as expected
+        /// (the bar's two loads share IsWaiting, so it may turn false before the prize answer is in).</summary>
+        static async Task Pallino(MainPage main, bool acceso)
         {
             var barra = (TabbedNavigationBarViewModel)main.FindByName<View>("BarraNavigazione").BindingContext;
-            await Attendi(() => barra.IsWaiting, w => !w);
-            return barra.ProfiloNotificaActive;
+            await Attendi(() => !barra.IsWaiting && barra.ProfiloNotificaActive == acceso, pronto => pronto);
         }
     }
 }

@@ -33,8 +33,8 @@ namespace Garvonia.Tests
             await Attendi(() => (web.Source as HtmlWebViewSource)?.Html ?? "", html => html.Contains("Dal 20 dicembre siamo aperti anche la domenica mattina."));
             ((BachecaViewModel)bacheca.BindingContext).BackCommand.Execute();
             await Pagina<MainPage>();
+            await Attendi(Pallini, n => n == 0);
             Assert.False(barra.BachecaNotificaActive);
-            Assert.Equal(0, Pallini());
         }
 
         [Fact]

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Garvonia.Host;
@@ -13,6 +16,7 @@ using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Garvonia.Tests.SulFiloPrincipale]
 
 namespace Garvonia.Tests
 {
@@ -44,6 +48,7 @@ namespace Garvonia.Tests
         /// <summary>A fresh install: no preferences, a new App, back once its first page is shown.</summary>
         public static async Task<Page> Avvia()
         {
+            await FiloPrincipale.Filo;
             Preferences.Clear();
             Preferences.Set("UsaSenzaNotifiche", true);
             Dialoghi.Messaggi.Clear();
@@ -65,7 +70,7 @@ namespace Garvonia.Tests
         public static WebApplication ServerPrivato()
         {
             var server = Garvonia.Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().Wait();
+            Task.Run(() => server.StartAsync()).Wait();
             return server;
         }
 
@@ -132,6 +137,50 @@ namespace Garvonia.Tests
             for (; e != null; e = e.Parent)
                 yield return e;
         }
+    }
+
+    /// <summary>
+    /// The phone's main thread: the test and the app run on it from Avvia on, and the app's awaits come back
+    /// to it, so a tap falls between two steps of the app as on the phone, never inside one.
+    /// </summary>
+    public sealed class FiloPrincipale : SynchronizationContext, INotifyCompletion
+    {
+        public static readonly FiloPrincipale Filo = new FiloPrincipale();
+
+        readonly BlockingCollection<(SendOrPostCallback Lavoro, object Stato)> _coda = new BlockingCollection<(SendOrPostCallback, object)>();
+        readonly Thread _filo;
+
+        FiloPrincipale()
+        {
+            _filo = new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (lavoro, stato) in _coda.GetConsumingEnumerable())
+                    lavoro(stato);
+            }) { IsBackground = true, Name = "main" };
+            _filo.Start();
+        }
+
+        public override void Post(SendOrPostCallback d, object state) => _coda.Add((d, state));
+
+        public override SynchronizationContext CreateCopy() => this;
+
+        /// <summary>await FiloPrincipale.Filo: what follows runs on the main thread.</summary>
+        public FiloPrincipale GetAwaiter() => this;
+
+        public bool IsCompleted => Thread.CurrentThread == _filo;
+
+        public void OnCompleted(Action continuation) => Post(_ => continuation(), null);
+
+        public void GetResult()
+        {
+        }
+    }
+
+    /// <summary>Each test runs with the phone's main thread as its context: from its first await on, it runs there.</summary>
+    public sealed class SulFiloPrincipaleAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        public override void Before(System.Reflection.MethodInfo methodUnderTest) => SynchronizationContext.SetSynchronizationContext(FiloPrincipale.Filo);
     }
 
     public class Dialoghi : IUserDialogs

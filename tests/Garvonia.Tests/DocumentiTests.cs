@@ -8,7 +8,6 @@ using FFImageLoading.Svg.Forms;
 using Garvonia.Server;
 using Garvonia.ViewModels;
 using Garvonia.Views;
-using Garvonia.Views.Capital;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -30,45 +29,36 @@ namespace Garvonia.Tests
         public async Task GliOrdiniEIlDettaglioDiUnDocumentoVengonoDalServer()
         {
             var (url, store) = Privato.Value;
-            _ = Telefono.Server;
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", url);
-            try
+            var main = await ApriNegozio("Barberia Navigli", url);
+            var cliente = Preferences.Get("IdCliente", 0);
+            lock (store.Ordini)
             {
-                var main = await ApriMainPage();
-                var cliente = Preferences.Get("IdCliente", 0);
-                lock (store.Ordini)
-                {
-                    store.Ordini.Add(Ordine(cliente * 10, cliente, new DateTime(2026, 1, 10), 32.2m,
-                        new RigaOrdine(1, 2, "Cera opaca", 12.5m, 0, 25m), new RigaOrdine(2, 1, "Shampoo", 8m, 10, 7.2m)));
-                    store.Ordini.Add(Ordine(cliente * 10 + 1, cliente, new DateTime(2026, 3, 5), 12.5m, new RigaOrdine(1, 1, "Cera opaca", 12.5m, 0, 12.5m)));
-                    store.Ordini.Add(Ordine(cliente * 10 + 2, cliente + 1, new DateTime(2026, 2, 1), 99m, new RigaOrdine(3, 1, "Altro cliente", 99m, 0, 99m)));
-                }
-
-                Tocca(main, Garvonia.Helpers.Traduzioni.Get("AttivitaRecente"));
-                var gestione = await Pagina<GestioneDocumenti>();
-                var lista = Elementi(gestione).OfType<CollectionView>().Single();
-                var righe = await Attendi(() => Testi(lista).ToList(), t => t.Count > 0);
-                Assert.Equal(new[] { " 05/03/2026", "Totale:", "€", $"{12.5m:0.00}", " 10/01/2026", "Totale:", "€", $"{32.2m:0.00}" }, righe);
-                Assert.False(((GestioneDocumentiViewModel)gestione.BindingContext).ListaVuota);
-
-                Tocca(gestione, " 10/01/2026");
-                var dettaglio = await Pagina<DettaglioDocumento>();
-                var testi = await Attendi(() => Testi(dettaglio).ToList(), t => t.Contains("Shampoo"));
-                Assert.Equal("10/01/26", testi.First());
-                Assert.Equal(new[] { "2", "Cera opaca", "Prezzo", "€", $"{12.5m:0.00}", "Sconto", "%", "0", "Importo", "€", $"{25m:0.00}",
-                    "1", "Shampoo", "Prezzo", "€", $"{8m:0.00}", "Sconto", "%", "10", "Importo", "€", $"{7.2m:0.00}" },
-                    Testi(Elementi(dettaglio).OfType<CollectionView>().Single()));
+                store.Ordini.Add(Ordine(cliente * 10, cliente, new DateTime(2026, 1, 10), 32.2m,
+                    new RigaOrdine(1, 2, "Cera opaca", 12.5m, 0, 25m), new RigaOrdine(2, 1, "Shampoo", 8m, 10, 7.2m)));
+                store.Ordini.Add(Ordine(cliente * 10 + 1, cliente, new DateTime(2026, 3, 5), 12.5m, new RigaOrdine(1, 1, "Cera opaca", 12.5m, 0, 12.5m)));
+                store.Ordini.Add(Ordine(cliente * 10 + 2, cliente + 1, new DateTime(2026, 2, 1), 99m, new RigaOrdine(3, 1, "Altro cliente", 99m, 0, 99m)));
             }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Telefono.Server);
-            }
+
+            Tocca(main, Garvonia.Helpers.Traduzioni.Get("AttivitaRecente"));
+            var gestione = await Pagina<GestioneDocumenti>();
+            var lista = Elementi(gestione).OfType<CollectionView>().Single();
+            var righe = await Attendi(() => Testi(lista).ToList(), t => t.Count > 0);
+            Assert.Equal(new[] { " 05/03/2026", "Totale:", "€", $"{12.5m:0.00}", " 10/01/2026", "Totale:", "€", $"{32.2m:0.00}" }, righe);
+            Assert.False(((GestioneDocumentiViewModel)gestione.BindingContext).ListaVuota);
+
+            Tocca(gestione, " 10/01/2026");
+            var dettaglio = await Pagina<DettaglioDocumento>();
+            var testi = await Attendi(() => Testi(dettaglio).ToList(), t => t.Contains("Shampoo"));
+            Assert.Equal("10/01/26", testi.First());
+            Assert.Equal(new[] { "2", "Cera opaca", "Prezzo", "€", $"{12.5m:0.00}", "Sconto", "%", "0", "Importo", "€", $"{25m:0.00}",
+                "1", "Shampoo", "Prezzo", "€", $"{8m:0.00}", "Sconto", "%", "10", "Importo", "€", $"{7.2m:0.00}" },
+                Testi(Elementi(dettaglio).OfType<CollectionView>().Single()));
         }
 
         [Fact]
         public async Task SiEntraInUnaCartellaSiTornaSuESiApreUnFile()
         {
-            var main = await ApriMainPage();
+            var main = await ApriNegozio("Barberia Navigli");
             Tocca(main, Garvonia.Helpers.Traduzioni.Get("Documenti"));
             var pagina = await Pagina<MieiDocumenti>();
             var lista = Elementi(pagina).OfType<CollectionView>().Single();
@@ -102,7 +92,7 @@ namespace Garvonia.Tests
         [Fact]
         public async Task SenzaOrdiniSiVedeListaVuotaEIlServerNonTrovaCioCheNonCe()
         {
-            var main = await ApriMainPage();
+            var main = await ApriNegozio("Barberia Navigli");
             Tocca(main, Garvonia.Helpers.Traduzioni.Get("AttivitaRecente"));
             var gestione = await Pagina<GestioneDocumenti>();
             var nessuno = Elementi(gestione).OfType<Label>().Single(l => l.Text == Garvonia.Helpers.Traduzioni.Get("NessunOrdine"));
@@ -113,14 +103,6 @@ namespace Garvonia.Tests
             foreach (var chiamata in new[] { "api/clienti/1/cartelle?percorso=Nessuna", "api/clienti/1/cartelle?percorso=Benvenuto.pdf",
                 "api/clienti/1/file?percorso=Privacy", "api/clienti/1/file?percorso=Privacy/Nessuno.pdf", "api/documenti/999999" })
                 Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync(chiamata)).StatusCode);
-        }
-
-        static async Task<MainPage> ApriMainPage()
-        {
-            var capital = (Capital)await Avvia();
-            await Attendi(() => Testi(capital).ToList(), t => t.Contains("Barberia Navigli"));
-            Tocca(capital, "Barberia Navigli");
-            return await Pagina<MainPage>();
         }
 
         static Ordine Ordine(int id, int cliente, DateTime data, decimal totale, params RigaOrdine[] righe) =>

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using Garvonia.ViewModels;
 using Garvonia.Views;
-using Garvonia.Views.Capital;
 using Syncfusion.SfCarousel.XForms;
 using Xamarin.Forms;
 using Xunit;
@@ -87,14 +86,6 @@ namespace Garvonia.Tests
                 return (CachedImage)vista;
             });
             Assert.Equal(new[] { "foto/taglio1.jpg", "foto/taglio2.jpg", "foto/barba1.jpg", "foto/completo1.jpg" }, Foto(foto));
-        }
-
-        static async Task<MainPage> ApriNegozio(string nome)
-        {
-            var capital = (Capital)await Avvia();
-            await Attendi(() => Testi(capital).ToList(), t => t.Contains(nome));
-            Tocca(capital, nome);
-            return await Pagina<MainPage>();
         }
 
         static async Task<ListinoPrestazioni> ApriListino()

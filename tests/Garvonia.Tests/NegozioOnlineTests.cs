@@ -192,19 +192,7 @@ namespace Garvonia.Tests
         static string[] Descrizioni(ListinoArticoliViewModel vm) => vm.ListaDaVisualizzare.Select(a => a.Descrizione).ToArray();
 
         /// <summary>A fresh install (on that server, else the shared one) that opens the products of the shop.</summary>
-        static async Task<ListinoArticoli> ApriListino(string server = null)
-        {
-            var condiviso = Telefono.Server;
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", server ?? condiviso);
-            try
-            {
-                return await Listino(await Avvia(), "Barberia Navigli");
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", condiviso);
-            }
-        }
+        static async Task<ListinoArticoli> ApriListino(string server = null) => await Listino(await Avvia(server), "Barberia Navigli");
 
         static async Task<ListinoArticoli> Listino(Page capital, string negozio)
         {

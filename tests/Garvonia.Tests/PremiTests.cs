@@ -7,7 +7,6 @@ using Garvonia.Server;
 using Garvonia.Services;
 using Garvonia.ViewModels;
 using Garvonia.Views;
-using Garvonia.Views.Capital;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.XForms.ProgressBar;
@@ -83,28 +82,7 @@ namespace Garvonia.Tests
         }
 
         /// <summary>A fresh install that talks to the private server, with the shop chosen on Capital.</summary>
-        static async Task<MainPage> ApriNegozio(string negozio)
-        {
-            var condiviso = Telefono.Server;
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Indirizzo(Privato));
-            try
-            {
-                await Avvia();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", condiviso);
-            }
-            return await Scegli(negozio);
-        }
-
-        static async Task<MainPage> Scegli(string negozio)
-        {
-            var capital = await Pagina<Capital>();
-            await Attendi(() => Testi(capital).ToList(), t => t.Contains(negozio));
-            Tocca(capital, negozio);
-            return await Pagina<MainPage>();
-        }
+        static Task<MainPage> ApriNegozio(string negozio) => Telefono.ApriNegozio(negozio, Indirizzo(Privato));
 
         /// <summary>Back to Capital and into the shop again: a new MainPage with a new tab bar.</summary>
         static Task<MainPage> Riapri(MainPage main, string negozio)

@@ -168,30 +168,22 @@ namespace Garvonia.Tests
         {
             await using var server = ServerPrivato();
             var sito = Indirizzo(server);
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", sito);
-            try
-            {
-                var main = await ApriNegozio("Forbici d'Oro");
-                var cliente = Preferences.Get("IdCliente", 0);
-                // Two hours from now, every day: from Saturday evening to Sunday no shop has a free time within 24 hours.
-                var prenotazioni = server.Services.GetRequiredService<Garvonia.Server.Store>().Prenotazioni;
-                lock (prenotazioni)
-                    prenotazioni.Add(new Garvonia.Server.Prenotazione { Id = 1, IdNegozio = 2, IdCliente = cliente, DataOra = DateTimeOffset.Now.AddHours(2), NMinuti = 30, Prestazioni = new List<int> { 11 } });
-                Assert.Equal(HttpStatusCode.Conflict, (await Http.DeleteAsync($"{sito}api/prenotazioni/1")).StatusCode);
+            var main = await ApriNegozio("Forbici d'Oro", sito);
+            var cliente = Preferences.Get("IdCliente", 0);
+            // Two hours from now, every day: from Saturday evening to Sunday no shop has a free time within 24 hours.
+            var prenotazioni = server.Services.GetRequiredService<Garvonia.Server.Store>().Prenotazioni;
+            lock (prenotazioni)
+                prenotazioni.Add(new Garvonia.Server.Prenotazione { Id = 1, IdNegozio = 2, IdCliente = cliente, DataOra = DateTimeOffset.Now.AddHours(2), NMinuti = 30, Prestazioni = new List<int> { 11 } });
+            Assert.Equal(HttpStatusCode.Conflict, (await Http.DeleteAsync($"{sito}api/prenotazioni/1")).StatusCode);
 
-                Tocca(main.FindByName<View>("ImageCommand1IsEnabled"));
-                var mie = await Pagina<GestionePrenotazioni>();
-                var vm = (GestionePrenotazioniViewModel)mie.BindingContext;
-                await Attendi(() => vm.ListaDaVisualizzare.Count, c => c == 1);
-                Assert.True(vm.ListaDaVisualizzare[0].Locked);
-                vm.SelectItemCommand.Execute(vm.ListaDaVisualizzare[0]);
-                Assert.Equal("Mancano meno di 24 ore: questa prenotazione non si può più cancellare", Messaggi.Last());
-                Assert.Single(await Http.GetFromJsonAsync<List<Prenotazione>>($"{sito}api/clienti/{cliente}/prenotazioni"));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Telefono.Server);
-            }
+            Tocca(main.FindByName<View>("ImageCommand1IsEnabled"));
+            var mie = await Pagina<GestionePrenotazioni>();
+            var vm = (GestionePrenotazioniViewModel)mie.BindingContext;
+            await Attendi(() => vm.ListaDaVisualizzare.Count, c => c == 1);
+            Assert.True(vm.ListaDaVisualizzare[0].Locked);
+            vm.SelectItemCommand.Execute(vm.ListaDaVisualizzare[0]);
+            Assert.Equal("Mancano meno di 24 ore: questa prenotazione non si può più cancellare", Messaggi.Last());
+            Assert.Single(await Http.GetFromJsonAsync<List<Prenotazione>>($"{sito}api/clienti/{cliente}/prenotazioni"));
         }
 
         static readonly HttpClient Http = new HttpClient();

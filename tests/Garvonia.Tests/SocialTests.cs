@@ -7,7 +7,6 @@ using FFImageLoading.Forms;
 using Garvonia.Server;
 using Garvonia.ViewModels;
 using Garvonia.Views;
-using Garvonia.Views.Capital;
 using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
@@ -53,10 +52,9 @@ namespace Garvonia.Tests
         public async Task OgniTipoDiFeedbackArrivaAlServerEQuelloVuotoERifiutato()
         {
             var server = ServerPrivato();
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Indirizzo(server));
             try
             {
-                var main = await ApriNegozio("Forbici d'Oro");
+                var main = await ApriNegozio("Forbici d'Oro", Indirizzo(server));
                 var etichette = new[] { "Dicci come possiamo migliorare l'app", "Descrivi il problema che hai incontrato", "Chiedici quello che vuoi sapere sull'app" };
                 for (var tipo = 0; tipo < 3; tipo++)
                 {
@@ -81,17 +79,8 @@ namespace Garvonia.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Telefono.Server);
                 await server.StopAsync();
             }
-        }
-
-        static async Task<MainPage> ApriNegozio(string negozio)
-        {
-            var capital = (Capital)await Avvia();
-            await Attendi(() => Testi(capital).ToList(), t => t.Contains(negozio));
-            Tocca(capital, negozio);
-            return await Pagina<MainPage>();
         }
 
         static async Task<T> ApriSocial<T>(MainPage main, string box) where T : Page

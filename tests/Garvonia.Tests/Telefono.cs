@@ -33,7 +33,6 @@ namespace Garvonia.Tests
 
         static Telefono()
         {
-            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Server);
             HeadlessPlatform.Init();
             UserDialogs.Instance = Dialoghi;
         }
@@ -45,22 +44,40 @@ namespace Garvonia.Tests
             return dati;
         }
 
-        /// <summary>A fresh install: no preferences, a new App, back once its first page is shown.</summary>
-        public static async Task<Page> Avvia()
+        /// <summary>
+        /// A fresh install: no preferences, a new App that talks to that server (else the shared one; the app
+        /// takes the address as it starts), back once its first page is shown.
+        /// </summary>
+        public static async Task<Page> Avvia(string server = null)
         {
             await FiloPrincipale.Filo;
             Preferences.Clear();
             Preferences.Set("UsaSenzaNotifiche", true);
             Dialoghi.Messaggi.Clear();
             Dialoghi.Conferma = true;
-            HeadlessPlatform.LoadApplication(new App());
-            return await Pagina<Page>();
+            Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", server ?? Server);
+            try
+            {
+                HeadlessPlatform.LoadApplication(new App());
+                return await Pagina<Page>();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GARVONIA_SERVER_URL", Server);
+            }
         }
 
-        /// <summary>A fresh install where the customer has chosen that shop on Capital: its MainPage.</summary>
-        public static async Task<Views.MainPage> ApriNegozio(string nome)
+        /// <summary>A fresh install (on that server, else the shared one) where the customer has chosen that shop on Capital: its MainPage.</summary>
+        public static async Task<Views.MainPage> ApriNegozio(string nome, string server = null)
         {
-            var capital = await Avvia();
+            await Avvia(server);
+            return await Scegli(nome);
+        }
+
+        /// <summary>On Capital, once it lists the shop, the customer chooses it: its MainPage.</summary>
+        public static async Task<Views.MainPage> Scegli(string nome)
+        {
+            var capital = await Pagina<Views.Capital.Capital>();
             await Attendi(() => Testi(capital).ToList(), t => t.Contains(nome));
             Tocca(capital, nome);
             return await Pagina<Views.MainPage>();

@@ -1,3 +1,4 @@
+using Garvonia.Converters;
 using Garvonia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -55,7 +56,7 @@ namespace Garvonia.Views {
 			searchBarIos.SetBinding(SearchBar.SearchCommandProperty, nameof(ListinoArticoliViewModel.FiltroCommand));
 
 			var searchBar = new SearchBar();
-			searchBar.SetBinding(IsVisibleProperty, nameof(ListinoArticoliViewModel.IsVisibleSearchBarForiOS));
+			searchBar.SetBinding(IsVisibleProperty, new Binding(nameof(ListinoArticoliViewModel.IsVisibleSearchBarForiOS), converter: new NotBooleanConverter()));
 			searchBar.SetBinding(SearchBar.TextProperty, nameof(ListinoArticoliViewModel.TestoRicerca), BindingMode.TwoWay);
 			searchBar.SetBinding(SearchBar.SearchCommandProperty, nameof(ListinoArticoliViewModel.FiltroCommand));
 

@@ -51,36 +51,29 @@ namespace Garvonia.Tests
         [Fact]
         public async Task OgniTipoDiFeedbackArrivaAlServerEQuelloVuotoERifiutato()
         {
-            var server = ServerPrivato();
-            try
+            await using var server = ServerPrivato();
+            var main = await ApriNegozio("Forbici d'Oro", Indirizzo(server));
+            var etichette = new[] { "Dicci come possiamo migliorare l'app", "Descrivi il problema che hai incontrato", "Chiedici quello che vuoi sapere sull'app" };
+            for (var tipo = 0; tipo < 3; tipo++)
             {
-                var main = await ApriNegozio("Forbici d'Oro", Indirizzo(server));
-                var etichette = new[] { "Dicci come possiamo migliorare l'app", "Descrivi il problema che hai incontrato", "Chiedici quello che vuoi sapere sull'app" };
-                for (var tipo = 0; tipo < 3; tipo++)
-                {
-                    var feedback = await ApriSocial<FeedBack>(main, "BoxViewCmd3");
-                    Elementi(feedback).OfType<SfSegmentedControl>().Single().SelectedIndex = tipo;
-                    Assert.Contains(etichette[tipo], Testi(feedback));
-                    feedback.FindByName<Editor>("Testo").Text = "Messaggio " + tipo;
-                    Elementi(feedback).OfType<Button>().Single().SendClicked();
-                    await Pagina<MainPage>();
-                    Assert.Equal("Grazie, abbiamo ricevuto il tuo messaggio", Telefono.Dialoghi.Messaggi.Last());
-                }
-                var cliente = Garvonia.Services.Settings.IdCliente;
-                Assert.Equal(new[] { new Feedback(cliente, "Suggerimento", "Messaggio 0"), new Feedback(cliente, "Problema", "Messaggio 1"), new Feedback(cliente, "Domanda", "Messaggio 2") },
-                    server.Services.GetRequiredService<Store>().Feedback);
+                var feedback = await ApriSocial<FeedBack>(main, "BoxViewCmd3");
+                Elementi(feedback).OfType<SfSegmentedControl>().Single().SelectedIndex = tipo;
+                Assert.Contains(etichette[tipo], Testi(feedback));
+                feedback.FindByName<Editor>("Testo").Text = "Messaggio " + tipo;
+                Elementi(feedback).OfType<Button>().Single().SendClicked();
+                await Pagina<MainPage>();
+                Assert.Equal("Grazie, abbiamo ricevuto il tuo messaggio", Telefono.Dialoghi.Messaggi.Last());
+            }
+            var cliente = Garvonia.Services.Settings.IdCliente;
+            Assert.Equal(new[] { new Feedback(cliente, "Suggerimento", "Messaggio 0"), new Feedback(cliente, "Problema", "Messaggio 1"), new Feedback(cliente, "Domanda", "Messaggio 2") },
+                server.Services.GetRequiredService<Store>().Feedback);
 
-                var vuoto = await ApriSocial<FeedBack>(main, "BoxViewCmd3");
-                vuoto.FindByName<Editor>("Testo").Text = "   ";
-                Elementi(vuoto).OfType<Button>().Single().SendClicked();
-                await Attendi(() => Telefono.Dialoghi.Messaggi.Last(), m => m == "Scrivi il testo del messaggio.");
-                Assert.Same(vuoto, PaginaInCima);
-                Assert.Equal(3, server.Services.GetRequiredService<Store>().Feedback.Count);
-            }
-            finally
-            {
-                await server.StopAsync();
-            }
+            var vuoto = await ApriSocial<FeedBack>(main, "BoxViewCmd3");
+            vuoto.FindByName<Editor>("Testo").Text = "   ";
+            Elementi(vuoto).OfType<Button>().Single().SendClicked();
+            await Attendi(() => Telefono.Dialoghi.Messaggi.Last(), m => m == "Scrivi il testo del messaggio.");
+            Assert.Same(vuoto, PaginaInCima);
+            Assert.Equal(3, server.Services.GetRequiredService<Store>().Feedback.Count);
         }
 
         static async Task<T> ApriSocial<T>(MainPage main, string box) where T : Page

@@ -9,7 +9,7 @@ namespace Garvonia.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Prenota : ContentPage
     {
-        /// <summary>The step cell (Prenota.2's StepsTemplate).</summary>
+        /// <summary>The step cell (InitializeComponent's StepsTemplate).</summary>
         private sealed class StepsTemplate
         {
             internal object[] parentValues;

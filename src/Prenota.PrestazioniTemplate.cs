@@ -15,7 +15,7 @@ namespace Garvonia.Views
     [XamlFilePath("Views\\Prenotazione\\Prenota.xaml")]
     public partial class Prenota : ContentPage
     {
-        /// <summary>The row of the services list (Prenota.2's PrestazioniTemplate).</summary>
+        /// <summary>The row of the services list (InitializeComponent's PrestazioniTemplate).</summary>
         private sealed class PrestazioniTemplate
         {
             internal object[] parentValues;

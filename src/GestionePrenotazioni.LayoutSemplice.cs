@@ -9,7 +9,7 @@ namespace Garvonia.Views
         private SvgCachedImage NuovaPrenotazioneDaGestionePrenotazioni;
 
         /// <summary>
-        /// A simpler layout, not used (GestionePrenotazioni.2 builds the page). Later Grid children
+        /// A simpler layout, not used (InitializeComponent builds the page). Later Grid children
         /// draw on top, so the button and spinner overlay the list.
         /// </summary>
         private void InitializeComponentSemplice()

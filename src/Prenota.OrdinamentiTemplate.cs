@@ -5,7 +5,7 @@ namespace Garvonia.Views
 {
     public partial class Prenota : ContentPage
     {
-        /// <summary>The sort tile (Prenota.2's OrdinamentiTemplate).</summary>
+        /// <summary>The sort tile (InitializeComponent's OrdinamentiTemplate).</summary>
         private sealed class OrdinamentiTemplate
         {
             internal object[] parentValues;

@@ -138,7 +138,7 @@ namespace Garvonia.Views
 			};
 			staffList.SetBinding(ItemsView.ItemsSourceProperty, "PersoneInAzienda");
 			var staffTemplate = new DataTemplate();
-			((Xamarin.Forms.Internals.IDataTemplate)staffTemplate).LoadTemplate = new k
+			((Xamarin.Forms.Internals.IDataTemplate)staffTemplate).LoadTemplate = new StaffTemplate
 			{
 				parentValues = new object[] { staffTemplate, staffList, contentGrid, layoutGrid, rootGrid, this },
 				root = this
@@ -176,7 +176,7 @@ namespace Garvonia.Views
 			};
 			creditsList.SetBinding(ItemsView.ItemsSourceProperty, "CreditsToDisplay");
 			var creditsTemplate = new DataTemplate();
-			((Xamarin.Forms.Internals.IDataTemplate)creditsTemplate).LoadTemplate = new l
+			((Xamarin.Forms.Internals.IDataTemplate)creditsTemplate).LoadTemplate = new CreditsTemplate
 			{
 				parentValues = new object[] { creditsTemplate, creditsList, creditsLayout, contentGrid, layoutGrid, rootGrid, this },
 				root = this
@@ -283,7 +283,7 @@ namespace Garvonia.Views
 			Content = rootGrid;
 		}
 
-		private sealed class k
+		private sealed class StaffTemplate
 		{
 			internal object[] parentValues;
 			internal About root;
@@ -312,7 +312,7 @@ namespace Garvonia.Views
 			}
 		}
 
-		private sealed class l
+		private sealed class CreditsTemplate
 		{
 			internal object[] parentValues;
 			internal About root;

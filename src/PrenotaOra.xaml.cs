@@ -19,7 +19,7 @@ namespace Garvonia.Views
         }
 
         /// <summary>The step cell: a thin bar over its caption, bound to a Step.</summary>
-        private sealed class ay
+        private sealed class StepsTemplate
         {
             internal object[] parentValues;
             internal PrenotaOra root;
@@ -56,7 +56,7 @@ namespace Garvonia.Views
         }
 
         /// <summary>The tile of a part of the day (Mattina, Pomeriggio, Sera): a tap filters the times by it.</summary>
-        private sealed class az
+        private sealed class FasceTemplate
         {
             internal object[] parentValues;
             internal PrenotaOra root;
@@ -259,7 +259,7 @@ namespace Garvonia.Views
             Grid.SetColumnSpan(listaSteps, 5);
             listaSteps.SetBinding(BindableLayout.ItemsSourceProperty, "ListaStepsDaVisualizzare");
             var templateSteps = new DataTemplate();
-            var caricaSteps = new ay
+            var caricaSteps = new StepsTemplate
             {
                 parentValues = new object[] { templateSteps, listaSteps, grigliaContenuto, grigliaPagina, this },
                 root = this
@@ -299,7 +299,7 @@ namespace Garvonia.Views
             };
             fasceGiorno.SetBinding(BindableLayout.ItemsSourceProperty, "ListaFasceGiorno");
             var templateFasce = new DataTemplate();
-            var caricaFasce = new az
+            var caricaFasce = new FasceTemplate
             {
                 parentValues = new object[] { templateFasce, fasceGiorno, scrollFasce, contenutoLista, scrollLista, grigliaContenuto, grigliaPagina, this },
                 root = this

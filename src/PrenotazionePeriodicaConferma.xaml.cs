@@ -64,7 +64,7 @@ namespace Garvonia.Views {
             Grid.SetRow(listaSteps, 1);
             listaSteps.SetBinding(BindableLayout.ItemsSourceProperty, "ListaStepsDaVisualizzare");
             DataTemplate templateSteps = new DataTemplate();
-            am caricaSteps = new am { parentValues = new object[] { templateSteps, listaSteps, grigliaContenuto, grigliaPagina, this } };
+            StepsTemplate caricaSteps = new StepsTemplate { parentValues = new object[] { templateSteps, listaSteps, grigliaContenuto, grigliaPagina, this } };
             ((IDataTemplate)templateSteps).LoadTemplate = caricaSteps.LoadDataTemplate;
             BindableLayout.SetItemTemplate(listaSteps, templateSteps);
             grigliaContenuto.Children.Add(listaSteps);
@@ -131,7 +131,7 @@ namespace Garvonia.Views {
             return comportamento;
         }
 
-        private sealed partial class am {
+        private sealed partial class StepsTemplate {
 
             internal object[] parentValues;
             

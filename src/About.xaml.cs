@@ -90,7 +90,7 @@ namespace Garvonia.Views
 
 			var titleLabel = new Label { Style = (Style)resources["Titolo"] };
 			Grid.SetColumn(titleLabel, 1);
-			titleLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "FattaDaNoi" }).ProvideValue(null));
+			titleLabel.SetBinding(Label.TextProperty, new TranslateExtension { Text = "FattaDaNoi" }.ProvideValue(null));
 			var titleTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
 			titleTap.SetBinding(TapGestureRecognizer.CommandProperty, "TokenCommand");
 			titleLabel.GestureRecognizers.Add(titleTap);
@@ -163,7 +163,7 @@ namespace Garvonia.Views
 				FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
 				TextColor = (Color)resources["Giallo"]
 			};
-			thanksLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "Ringraziamenti" }).ProvideValue(null));
+			thanksLabel.SetBinding(Label.TextProperty, new TranslateExtension { Text = "Ringraziamenti" }.ProvideValue(null));
 			creditsLayout.Children.Add(thanksLabel);
 
 			var creditsList = new CollectionView
@@ -234,7 +234,7 @@ namespace Garvonia.Views
 				FontSize = 20,
 				TextColor = (Color)resources["ColoreTesto"]
 			};
-			sloganLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "GestisciPianificaCresci" }).ProvideValue(null));
+			sloganLabel.SetBinding(Label.TextProperty, new TranslateExtension { Text = "GestisciPianificaCresci" }.ProvideValue(null));
 			appNameLayout.Children.Add(sloganLabel);
 			footerLayout.Children.Add(appNameLayout);
 

@@ -152,7 +152,7 @@ namespace Garvonia.Views
         /// </summary>
         static BindingBase Traduzione(string chiave)
         {
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension() { Text = chiave }).ProvideValue(null);
+            return new TranslateExtension() { Text = chiave }.ProvideValue(null);
         }
 
         protected override async void OnAppearing()

@@ -123,9 +123,7 @@ namespace Garvonia.Views
             contenuto.Children.Add(sottotitolo);
 
             Grid.SetRow(stackLista, 2);
-            var negazione = (IValueConverter)((IMarkupExtension)new NotBooleanConverter()).ProvideValue(
-                ContestoValore(typeof(BindingExtension).GetProperty("Converter"), stackLista, contenuto, radice, this));
-            stackLista.SetBinding(VisualElement.IsVisibleProperty, new Binding("ListaVuota", converter: negazione));
+            stackLista.SetBinding(VisualElement.IsVisibleProperty, new Binding("ListaVuota", converter: new NotBooleanConverter()));
             stackLista.Margin = new Thickness(5, 0, 5, 0);
 
             messaggioCancellazione.Margin = new Thickness(0, 15, 0, 0);
@@ -219,8 +217,7 @@ namespace Garvonia.Views
 
         private BindingBase Traduci(string testo, BindableProperty proprieta, params object[] elementi)
         {
-            var traduzione = new TranslateExtension { Text = testo };
-            return ((IMarkupExtension<BindingBase>)traduzione).ProvideValue(ContestoValore(proprieta, elementi));
+            return new TranslateExtension { Text = testo }.ProvideValue(ContestoValore(proprieta, elementi));
         }
     }
 }

@@ -136,7 +136,7 @@ namespace Garvonia.Views
 
 				// ProvideValue ignores the service provider here, so passing null is enough to get
 				// the converter instance.
-				var notBoolean = (IValueConverter)((IMarkupExtension)new NotBooleanConverter()).ProvideValue(null);
+				var notBoolean = new NotBooleanConverter();
 				// The normal price shows only when InOfferta is false, while the two rows below
 				// show only when it is true, so exactly one price set is visible at a time.
 				var normalPrice = CreatePriceRow(new Binding("InOfferta", converter: notBoolean), false);

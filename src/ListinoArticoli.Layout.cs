@@ -20,7 +20,7 @@ namespace Garvonia.Views
         {
             object FromResources(string key) => Application.Current.Resources[key];
 
-            IValueConverter NotBoolean() => (IValueConverter)((IMarkupExtension)new NotBooleanConverter()).ProvideValue(null);
+            IValueConverter NotBoolean() => new NotBooleanConverter();
 
             ImageSource SvgResource(string uri) => (ImageSource)new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString(uri);
 
@@ -37,7 +37,7 @@ namespace Garvonia.Views
                 { "DecimalToCurrency", new DecimalToCurrencyConverter() },
                 { "DecimalToIntPart", new DecimalToIntPartConverter() },
                 { "DecimalToDecimalPart", new DecimalToDecimalPartConverter() },
-                { "NotEmptyStringToBool", ((IMarkupExtension)new NotEmptyStringToBoolConverter()).ProvideValue(null) },
+                { "NotEmptyStringToBool", new NotEmptyStringToBoolConverter() },
             };
             BackgroundColor = (Color)FromResources("Nero");
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
@@ -52,7 +52,7 @@ namespace Garvonia.Views
 
             var titleLabel = new Label { Style = (Style)FromResources("Titolo") };
             Grid.SetColumn(titleLabel, 1);
-            titleLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new Helpers.TranslateExtension { Text = "Articoli" }).ProvideValue(null));
+            titleLabel.SetBinding(Label.TextProperty, new Helpers.TranslateExtension { Text = "Articoli" }.ProvideValue(null));
 
             var cartCountLabel = new Label
             {

@@ -91,7 +91,7 @@ namespace Garvonia.Views
             };
             Grid.SetColumn(titolo, 1);
             titolo.SetBinding(Label.TextProperty,
-                ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "Listino" }).ProvideValue(null));
+                new TranslateExtension { Text = "Listino" }.ProvideValue(null));
             intestazione.Children.Add(titolo);
             grigliaContenuto.Children.Add(intestazione);
 

@@ -19,7 +19,7 @@ namespace Garvonia.Views
             resources.Add("DecimalToCurrency", new DecimalToCurrencyConverter());
             resources.Add("DecimalToIntPart", new DecimalToIntPartConverter());
             resources.Add("DecimalToDecimalPart", new DecimalToDecimalPartConverter());
-            resources.Add("NotEmptyStringToBool", ((IMarkupExtension)new NotEmptyStringToBoolConverter()).ProvideValue(null));
+            resources.Add("NotEmptyStringToBool", new NotEmptyStringToBoolConverter());
 
             BackgroundColor = (Color)FindStaticResource("Nero");
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
@@ -93,8 +93,7 @@ namespace Garvonia.Views
             {
                 Style = (Style)FindStaticResource("Titolo"),
             };
-            var titleText = ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "CosaVuoiFare" }).ProvideValue(null);
-            titleLabel.SetBinding(Label.TextProperty, titleText);
+            titleLabel.SetBinding(Label.TextProperty, new TranslateExtension { Text = "CosaVuoiFare" }.ProvideValue(null));
             titleLayout.Children.Add(titleLabel);
             headerGrid.Children.Add(titleLayout);
             contentGrid.Children.Add(headerGrid);

@@ -234,7 +234,7 @@ namespace Garvonia.Views
         {
             // This calls the markup extension directly with no service provider and returns the
             // binding it produces, so the label's text follows the translation for the given key.
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+            return new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

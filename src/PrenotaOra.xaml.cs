@@ -435,7 +435,7 @@ namespace Garvonia.Views
         {
             // The key becomes a binding, so the text follows the translation source rather than
             // being read once.
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = chiave }).ProvideValue(null);
+            return new TranslateExtension { Text = chiave }.ProvideValue(null);
         }
 
         private static object ImmagineRisorsa(string percorso)

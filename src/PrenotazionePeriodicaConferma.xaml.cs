@@ -191,8 +191,7 @@ namespace Garvonia.Views {
                 serviceProvider.Add(typeof(IReferenceProvider), valueTarget);
                 // The line and position go into line info, so a missing key reports a location.
                 serviceProvider.Add(typeof(IXmlLineInfoProvider), new XmlLineInfoProvider(new XmlLineInfo(line, position)));
-                StaticResourceExtension resource = new StaticResourceExtension { Key = key };
-                return ((IMarkupExtension)resource).ProvideValue(serviceProvider);
+                return new StaticResourceExtension { Key = key }.ProvideValue(serviceProvider);
             }
         }
     }

@@ -232,7 +232,7 @@ namespace Garvonia.Views {
             }
             // The markup extension is evaluated in code with no service provider, so it must not
             // depend on one.
-            return ((IMarkupExtension<BindingBase>)extension).ProvideValue(null);
+            return extension.ProvideValue(null);
         }
 
         private static ImageSource LoadImageSource(string source) {

@@ -20,7 +20,7 @@ namespace Garvonia.Views
         {
 
             InitializeComponent();
-            bool conattivita = LayoutUtils.InfoPagina(this);
+            LayoutUtils.InfoPagina(this);
             LayoutUtils.InitializeNavBar(this);
 
 
@@ -74,29 +74,29 @@ namespace Garvonia.Views
                 lblDescrizione.SetBinding(Label.TextProperty, "Descrizione");
                 gRiga.Children.Add(lblDescrizione);
 
-                var stackCustom = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 0, Margin = new Thickness(10, 5, 0, 0), HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.StartAndExpand };
-                Grid.SetRow(stackCustom, 1);
-                Grid.SetColumn(stackCustom, 1);
+                var stackPrezzo = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 0, Margin = new Thickness(10, 5, 0, 0), HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.StartAndExpand };
+                Grid.SetRow(stackPrezzo, 1);
+                Grid.SetColumn(stackPrezzo, 1);
 
                 var lblPrezzo = new Label() { Margin = new Thickness(0, 0, 5, 0), VerticalOptions = LayoutOptions.Start, FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["ColoreTesto"] };
                 // Caption text comes from a translation binding, not from the item.
                 lblPrezzo.SetBinding(Label.TextProperty, Traduzione("Prezzo"));
-                stackCustom.Children.Add(lblPrezzo);
+                stackPrezzo.Children.Add(lblPrezzo);
 
                 var lblValorePrezzo = new Label() { FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["Giallo"] };
                 // The unit price; the amount line below binds the row's "Importo".
                 lblValorePrezzo.SetBinding(Label.TextProperty, "Prezzo", stringFormat: "{0:0.00}");
-                stackCustom.Children.Add(lblValorePrezzo);
+                stackPrezzo.Children.Add(lblValorePrezzo);
 
                 var lblEuroPrezzo = new Label() { FontFamily = (string)Application.Current.Resources["HelveticaNeue"], FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)Application.Current.Resources["Giallo"] };
                 lblEuroPrezzo.SetBinding(Label.TextProperty, Traduzione("SimboloEuro"));
-                stackCustom.Children.Add(lblEuroPrezzo);
+                stackPrezzo.Children.Add(lblEuroPrezzo);
 
-                gRiga.Children.Add(stackCustom);
+                gRiga.Children.Add(stackPrezzo);
 
-                var stackCustom2 = new StackLayout() { Orientation = StackOrientation.Horizontal, Margin = new Thickness(0, 5, 0, 0) };
-                Grid.SetRow(stackCustom2, 2);
-                Grid.SetColumn(stackCustom2, 1);
+                var stackQuantitaImporto = new StackLayout() { Orientation = StackOrientation.Horizontal, Margin = new Thickness(0, 5, 0, 0) };
+                Grid.SetRow(stackQuantitaImporto, 2);
+                Grid.SetColumn(stackQuantitaImporto, 1);
 
                 var stackQuantita = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 0, Margin = new Thickness(10, 0, 0, 0) };
 
@@ -108,7 +108,7 @@ namespace Garvonia.Views
                 lblValoreQuantita.SetBinding(Label.TextProperty, "Quantita");
                 stackQuantita.Children.Add(lblValoreQuantita);
 
-                stackCustom2.Children.Add(stackQuantita);
+                stackQuantitaImporto.Children.Add(stackQuantita);
 
                 var stackImporto = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 0 };
 
@@ -124,17 +124,17 @@ namespace Garvonia.Views
                 lblEuroImporto.SetBinding(Label.TextProperty, Traduzione("SimboloEuro"));
                 stackImporto.Children.Add(lblEuroImporto);
 
-                stackCustom2.Children.Add(stackImporto);
+                stackQuantitaImporto.Children.Add(stackImporto);
 
-                gRiga.Children.Add(stackCustom2);
+                gRiga.Children.Add(stackQuantitaImporto);
 
                 // A transparent 20-high box spanning both columns gives the Auto row its height,
                 // leaving a gap between rows.
-                var boxAx = new BoxView() { HeightRequest = 20, BackgroundColor = Color.Transparent };
-                Grid.SetRow(boxAx, 3);
-                Grid.SetColumnSpan(boxAx, 2);
+                var boxSpaziatore = new BoxView() { HeightRequest = 20, BackgroundColor = Color.Transparent };
+                Grid.SetRow(boxSpaziatore, 3);
+                Grid.SetColumnSpan(boxSpaziatore, 2);
 
-                gRiga.Children.Add(boxAx);
+                gRiga.Children.Add(boxSpaziatore);
 
                 return gRiga;
             });

@@ -14,7 +14,7 @@ namespace Garvonia.Views
 
             // Items show in this order; only the first and the last two have a coloured line, the
             // rest pass an empty colour.
-            ObservableCollection<MenuDrawer> NegozioList = new ObservableCollection<MenuDrawer>
+            ObservableCollection<MenuDrawer> categorie = new ObservableCollection<MenuDrawer>
             {
 
                 new MenuDrawer { Title = "Azioni aggiuntive", Icona="",Descrizione="Ricevi i permessi necessari per attivare alcuni contenuti o servizi aggiuntivi, come ad esempio l'invio di notifiche push", LineaColorata="#53AF6E"},
@@ -31,7 +31,7 @@ namespace Garvonia.Views
 
             // LISTA QUALSIASI
 
-            ListaNegoziRecenti.ItemsSource = NegozioList;
+            ListaNegoziRecenti.ItemsSource = categorie;
         }
         // PROPRIETà MENU PRINCIPALE PAGINA MAIN
 
@@ -59,14 +59,14 @@ namespace Garvonia.Views
                 // switches to the dark colours.
                 if (Preferences.Get("tema", "Lightmode") == "Darkmode")
                 {
-                    _ = AttivitaRecente.BackgroundColor = Color.FromHex("#47546D");
-                    _ = AttivitaRecenteTesto.TextColor = Color.FromHex("#FFFFFF");
+                    AttivitaRecente.BackgroundColor = Color.FromHex("#47546D");
+                    AttivitaRecenteTesto.TextColor = Color.FromHex("#FFFFFF");
                 }
 
                 else
                 {
-                    _ = AttivitaRecente.BackgroundColor = Color.FromHex("#FFFFFF");
-                    _ = AttivitaRecenteTesto.TextColor = Color.FromHex("#47546D");
+                    AttivitaRecente.BackgroundColor = Color.FromHex("#FFFFFF");
+                    AttivitaRecenteTesto.TextColor = Color.FromHex("#47546D");
                 }
             }
             catch { }

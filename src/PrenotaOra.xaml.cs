@@ -212,7 +212,7 @@ namespace Garvonia.Views
             };
             Grid.SetColumn(timer, 2);
             timer.SetBinding(IsVisibleProperty, "TimerIsActive");
-            timer.SetBinding(BackgroundColorProperty, "TimerTextColor");
+            timer.SetBinding(BackgroundColorProperty, "ColoreSfondoTimer");
 
             var orologioNero = new SvgCachedImage
             {
@@ -458,8 +458,7 @@ namespace Garvonia.Views
             {
                 // The implicit conversion of OnPlatform<T> picks the value for the platform the
                 // app is running on.
-                T risultato = perPiattaforma;
-                return risultato;
+                return perPiattaforma;
             }
 
             return (T)valore;

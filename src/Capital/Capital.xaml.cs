@@ -32,7 +32,7 @@ namespace Garvonia.Views.Capital
 
             // The handler runs on each later BindingContext change, so the view model's mobile
             // controls are prepared again whenever a new one is set.
-            BindingContextChanged += VMParametriRicerca_BindingContextChanged;
+            BindingContextChanged += Capital_BindingContextChanged;
             // Captured once in the constructor; if BindingContext is null or replaced later,
             // OnAppearing still uses this first value.
             _vm = (VMCapital)BindingContext;
@@ -55,7 +55,7 @@ namespace Garvonia.Views.Capital
             }
         }
 
-        private async void VMParametriRicerca_BindingContextChanged(object sender, EventArgs e)
+        private async void Capital_BindingContextChanged(object sender, EventArgs e)
         {
             var vm = (VMCapital)BindingContext;
             vm.InizializzazioneControlliMobile();

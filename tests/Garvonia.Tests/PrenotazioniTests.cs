@@ -131,7 +131,7 @@ namespace Garvonia.Tests
             Assert.False(vm.IsVisibleClockBlack);
             vm.Time = 2;
             Assert.True(vm.IsVisibleClockBlack);
-            Assert.Equal(Color.FromHex("#C19556"), vm.TimerTextColor);
+            Assert.Equal(Color.FromHex("#C19556"), vm.ColoreSfondoTimer);
             Assert.Equal(Color.Black, vm.ColoreTestoTimer);
             await Attendi(() => vm.IsVisibleRileggi, v => v);
             Assert.False(vm.IsVisibleList || vm.TimerIsActive);

@@ -106,7 +106,7 @@ namespace Garvonia.ViewModels
             {
                 SetProperty(ref _time, value);
                 RaisePropertyChanged(nameof(IsVisibleClockBlack));
-                RaisePropertyChanged(nameof(TimerTextColor));
+                RaisePropertyChanged(nameof(ColoreSfondoTimer));
                 RaisePropertyChanged(nameof(ColoreTestoTimer));
             }
         }
@@ -119,7 +119,7 @@ namespace Garvonia.ViewModels
 
         public bool IsVisibleClockBlack => Time <= 10;
 
-        public Color TimerTextColor => IsVisibleClockBlack ? _oro : Color.Transparent;
+        public Color ColoreSfondoTimer => IsVisibleClockBlack ? _oro : Color.Transparent;
 
         public Color ColoreTestoTimer => IsVisibleClockBlack ? Color.Black : _coloreTesto;
 

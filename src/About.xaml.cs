@@ -19,7 +19,7 @@ namespace Garvonia.Views
 		}
 
 		/// <summary>
-		/// Builds the page in code; every binding path resolves against the page's BindingContext.
+		/// Builds the page in code; its bindings resolve against the page's BindingContext, the cells' against their items.
 		/// </summary>
 		private void InitializeComponent()
 		{

@@ -102,7 +102,7 @@ namespace Garvonia.Views
                 Margin = new Thickness(0, 5, 0, 0),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.End,
-                Color = Color.FromHex("#C19556")
+                Color = ColoreOro()
             };
             Grid.SetRow(separatore, 3);
             // Spans all five columns so the rule runs the full width of the line.

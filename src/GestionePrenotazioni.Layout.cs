@@ -64,7 +64,7 @@ namespace Garvonia.Views
             };
             BackgroundColor = Risorsa<Color>("Nero");
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
-            SetValue(ViewModelLocator.AutowireViewModelProperty, (bool?)true);
+            SetValue(ViewModelLocator.AutowireViewModelProperty, true);
             SetValue(NavigationPage.HasNavigationBarProperty, false);
 
             radice.BackgroundColor = Risorsa<Color>("ColoreBgPagina");
@@ -86,7 +86,7 @@ namespace Garvonia.Views
             swipeIndietro.Direction = SwipeDirection.Right;
             var vaiAllaHome = new NavigateToExtension();
             vaiAllaHome.SetValue(NavigateToExtension.NameProperty, "MainPage");
-            swipeIndietro.Command = ((IMarkupExtension<ICommand>)vaiAllaHome).ProvideValue(
+            swipeIndietro.Command = vaiAllaHome.ProvideValue(
                 ContestoValore(SwipeGestureRecognizer.CommandProperty, swipeIndietro, contenuto, radice, this));
             contenuto.GestureRecognizers.Add(swipeIndietro);
 

@@ -134,8 +134,6 @@ namespace Garvonia.Views
 				};
 				Grid.SetColumn(prices, 2);
 
-				// ProvideValue ignores the service provider here, so passing null is enough to get
-				// the converter instance.
 				var notBoolean = new NotBooleanConverter();
 				// The normal price shows only when InOfferta is false, while the two rows below
 				// show only when it is true, so exactly one price set is visible at a time.

@@ -30,7 +30,7 @@ namespace Garvonia.Views
 
             BackgroundColor = (Color)Application.Current.Resources["Nero"];
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
-            SetValue(ViewModelLocator.AutowireViewModelProperty, (bool?)true);
+            SetValue(ViewModelLocator.AutowireViewModelProperty, true);
             SetValue(NavigationPage.HasNavigationBarProperty, false);
 
             var grigliaPagina = new Grid

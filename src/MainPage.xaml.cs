@@ -18,7 +18,6 @@ namespace Garvonia.Views
             // The named controls exist only after InitializeComponent, so enabling them must come
             // after this call.
             InitializeComponent();
-            var d = BindingContext;
             Execute = true;
             
             // The page starts with all thirteen controls enabled. Keep this list the same as the
@@ -63,7 +62,6 @@ namespace Garvonia.Views
 
         protected override void OnAppearing()
         {            
-            var vm = this.BindingContext;
             base.OnAppearing();
             // Back on this page, what a tap disabled before leaving it is enabled again.
             ClosePopupSocial_Tapped(this, EventArgs.Empty);

@@ -17,7 +17,7 @@ namespace Garvonia.Views {
         }
 
         /// <summary>
-        /// The summary of a recurring booking: header with back, the steps bar (loader am), the
+        /// The summary of a recurring booking: header with back, the steps bar (StepsTemplate), the
         /// services, frequency, weekday and time, and the button that confirms.
         /// </summary>
         private void InitializeComponent() {

@@ -51,7 +51,7 @@ namespace Garvonia
         protected override async void OnInitialized()
         {
             InitializeComponent();
-            // The theme's fonts are OnPlatform entries; code reads them as plain strings.
+            // The theme's OnPlatform entries (fonts, placeholder colour) become plain strings, as code reads them.
             foreach (var tema in Resources.MergedDictionaries)
                 foreach (var voce in tema.Where(v => v.Value is OnPlatform<string>).ToList())
                     tema[voce.Key] = (string)(OnPlatform<string>)voce.Value;

@@ -35,7 +35,7 @@ namespace Garvonia.Host
                     yield return button.Text;
                 var children = element is ItemsView list && list.ItemTemplate != null
                     ? HeadlessPlatform.RealizeItems(list).Cast<Element>()
-                    : ((IElementController)element).LogicalChildren;
+                    : element.LogicalChildren;
                 foreach (var child in children)
                     foreach (var text in Texts(child))
                         yield return text;

@@ -123,7 +123,7 @@ namespace Prism.Navigation
             var container = from.Parent as NavigationPage;
             if (container?.Navigation.NavigationStack.Count > 1)
                 await container.PopAsync();
-            else if (App.MainPage.Navigation.ModalStack.Contains((Page)container ?? from))
+            else if (App.MainPage.Navigation.ModalStack.Contains(container ?? from))
                 await App.MainPage.Navigation.PopModalAsync();
             else
                 throw new InvalidOperationException($"{from.GetType().Name} has no page to go back to.");
@@ -179,7 +179,7 @@ namespace Prism.Navigation.Xaml
 
         public bool CanExecute(object parameter) => true;
 
-        public async void Execute(object parameter) => await Navigate(new PageNavigationService((Element)SourcePage ?? _target));
+        public async void Execute(object parameter) => await Navigate(new PageNavigationService(SourcePage ?? _target));
 
         protected abstract Task Navigate(INavigationService navigationService);
     }

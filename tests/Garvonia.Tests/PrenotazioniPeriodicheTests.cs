@@ -73,7 +73,7 @@ namespace Garvonia.Tests
             if (frequenza != null)
                 Tocca(giorni, frequenza);
             Tocca(giorni, giorno);
-            ((IButtonController)(await Orari(await Pagina<PrenotazionePeriodicaOra>())).First()).SendClicked();
+            (await Orari(await Pagina<PrenotazionePeriodicaOra>())).First().SendClicked();
             return await Pagina<PrenotazionePeriodicaConferma>();
         }
 

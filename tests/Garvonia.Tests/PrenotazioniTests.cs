@@ -44,7 +44,7 @@ namespace Garvonia.Tests
             var ora = await Caricata(await Pagina<PrenotaOra>());
             var chip = (await Orari(ora)).First();
             var orario = chip.Text;
-            ((IButtonController)chip).SendClicked();
+            chip.SendClicked();
 
             var mie = await Pagina<GestionePrenotazioni>();
             await Attendi(() => Testi(mie).ToList(), t => t.Contains("Taglio") && t.Contains(orario));
@@ -80,20 +80,21 @@ namespace Garvonia.Tests
         [Fact]
         public async Task GliOrariRispettanoAperturaDurataEPrenotazioni()
         {
-            var server = Indirizzo(ServerPrivato());
+            await using var server = ServerPrivato();
+            var sito = Indirizzo(server);
             var sabato = Prossimo(DayOfWeek.Saturday);
-            var trenta = await Liberi(server, 2, sabato, 11);
+            var trenta = await Liberi(sito, 2, sabato, 11);
             Assert.Equal(Enumerable.Range(0, 15).Select(i => (DateTimeOffset)sabato.AddHours(9).AddMinutes(15 * i)), trenta);
-            Assert.Equal(13, (await Liberi(server, 2, sabato, 11, 12)).Count);
-            Assert.Empty(await Liberi(server, 2, Prossimo(DayOfWeek.Sunday), 11));
-            Assert.Empty(await Liberi(server, 2, sabato.AddDays(-14), 11));
+            Assert.Equal(13, (await Liberi(sito, 2, sabato, 11, 12)).Count);
+            Assert.Empty(await Liberi(sito, 2, Prossimo(DayOfWeek.Sunday), 11));
+            Assert.Empty(await Liberi(sito, 2, sabato.AddDays(-14), 11));
 
-            Assert.Equal(HttpStatusCode.OK, (await Prenota(server, 2, 1, sabato.AddHours(10), 11)).StatusCode);
-            Assert.Equal(HttpStatusCode.Conflict, (await Prenota(server, 2, 2, sabato.AddHours(10.25), 12)).StatusCode);
-            Assert.Equal(HttpStatusCode.Conflict, (await Prenota(server, 2, 2, sabato.AddHours(12.75), 11)).StatusCode);
-            var dopo = (await Liberi(server, 2, sabato, 11, 12)).Select(t => t.TimeOfDay.TotalHours).ToList();
+            Assert.Equal(HttpStatusCode.OK, (await Prenota(sito, 2, 1, sabato.AddHours(10), 11)).StatusCode);
+            Assert.Equal(HttpStatusCode.Conflict, (await Prenota(sito, 2, 2, sabato.AddHours(10.25), 12)).StatusCode);
+            Assert.Equal(HttpStatusCode.Conflict, (await Prenota(sito, 2, 2, sabato.AddHours(12.75), 11)).StatusCode);
+            var dopo = (await Liberi(sito, 2, sabato, 11, 12)).Select(t => t.TimeOfDay.TotalHours).ToList();
             Assert.Equal(new[] { 9.0, 10.5, 10.75, 11, 11.25, 11.5, 11.75, 12 }, dopo);
-            var fasce = await Http.GetFromJsonAsync<List<Disponibilita>>($"{server}api/negozi/1/disponibilita?data={Prossimo(DayOfWeek.Tuesday):yyyy-MM-dd}&prestazioni=1");
+            var fasce = await Http.GetFromJsonAsync<List<Disponibilita>>($"{sito}api/negozi/1/disponibilita?data={Prossimo(DayOfWeek.Tuesday):yyyy-MM-dd}&prestazioni=1");
             Assert.Equal(new[] { "Mattina", "Pomeriggio", "Sera" }, fasce.Select(d => d.Fascia).Distinct());
             Assert.Equal(new[] { 13, 18 }, new[] { "Pomeriggio", "Sera" }.Select(f => fasce.First(d => d.Fascia == f).DataOra.Hour));
         }

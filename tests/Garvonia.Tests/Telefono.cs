@@ -125,7 +125,7 @@ namespace Garvonia.Tests
             yield return root;
             var figli = root is ItemsView lista && lista.ItemTemplate != null
                 ? HeadlessPlatform.RealizeItems(lista)
-                : ((IElementController)root).LogicalChildren.Cast<Element>();
+                : root.LogicalChildren.Cast<Element>();
             foreach (var e in figli.ToList().SelectMany(Elementi))
                 yield return e;
         }

@@ -9,8 +9,6 @@ namespace Garvonia.Views
 {
     public partial class MainPage : ContentPage
     {
-        bool Execute { get; set; }
-        string SplitMsgMarquee { get; set; }
         public MainPage()
         {
             
@@ -18,7 +16,6 @@ namespace Garvonia.Views
             // The named controls exist only after InitializeComponent, so enabling them must come
             // after this call.
             InitializeComponent();
-            Execute = true;
             
             // The page starts with all thirteen controls enabled. Keep this list the same as the
             // one in ClosePopupSocial_Tapped.

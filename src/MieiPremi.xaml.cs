@@ -11,8 +11,7 @@ namespace Garvonia.Views
 		}
         protected override bool OnBackButtonPressed()
         {
-            var viewModel = BindingContext as MieiPremiViewModel;
-            viewModel.GoBack();
+            (BindingContext as MieiPremiViewModel).GoBack();
             // Returning true blocks the default back navigation, so only the view model navigates.
             return true;
         }

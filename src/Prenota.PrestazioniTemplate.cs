@@ -9,7 +9,6 @@ using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
 
 
-#nullable disable
 namespace Garvonia.Views
 {
     [XamlFilePath("Views\\Prenotazione\\Prenota.xaml")]

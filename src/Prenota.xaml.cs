@@ -13,7 +13,7 @@ namespace Garvonia.Views
 
         protected override bool OnBackButtonPressed()
         {
-            (base.BindingContext as PrenotaViewModel).GoBack();
+            (BindingContext as PrenotaViewModel).GoBack();
             // Returning true stops the default pop, so only the view model navigates.
             return true;
         }

@@ -10,7 +10,7 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Internals;
 namespace Garvonia.Views {
-    public partial class PrenotazionePeriodicaConferma : global::Xamarin.Forms.ContentPage {
+    public partial class PrenotazionePeriodicaConferma : ContentPage {
 
         public PrenotazionePeriodicaConferma() {
             InitializeComponent();

@@ -1,4 +1,3 @@
-using System.CodeDom.Compiler;
 using Xamarin.Forms.Xaml;
 
 namespace Garvonia.Views

@@ -1,10 +1,9 @@
-#pragma warning disable 1591
 using Garvonia.ViewModels;
 
 namespace Garvonia.Views {
     
     
-    public partial class PrenotazionePeriodicaOra : global::Xamarin.Forms.ContentPage {
+    public partial class PrenotazionePeriodicaOra : Xamarin.Forms.ContentPage {
         
         public PrenotazionePeriodicaOra() {
             this.InitializeComponent();

@@ -31,8 +31,6 @@ namespace Garvonia.Views
 				sfondo.SetBinding(VisualElement.BackgroundColorProperty, nameof(Ordinamento.ColorePeriodo));
 
 				Label etichetta = new Label();
-				// Binds by member name, so renaming descrizione on Ordinamento silently blanks the
-				// label.
 				etichetta.SetBinding(Label.TextProperty, nameof(Ordinamento.descrizione));
 				etichetta.SetBinding(VisualElement.OpacityProperty, nameof(Ordinamento.Opacity));
 				sfondo.Content = etichetta;

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Garvonia.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,8 +9,6 @@ namespace Garvonia.Converters
     /// <summary>A one-way converter that XAML can also use as a markup extension ({c:Name}).</summary>
     public abstract class ConverterBase : IValueConverter, IMarkupExtension
     {
-        protected static readonly CultureInfo Italiano = new CultureInfo("it-IT");
-
         public abstract object Convert(object value, Type targetType, object parameter, CultureInfo culture);
 
         public virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
@@ -39,14 +38,14 @@ namespace Garvonia.Converters
     public class DecimalToCurrencyConverter : ConverterBase
     {
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            value == null ? "" : string.Format(Italiano, "{0:N2} €", value);
+            value == null ? "" : string.Format(Traduzioni.Italiano, "{0:N2} €", value);
     }
 
     /// <summary>The whole euros of an amount: 12 for 12,50.</summary>
     public class DecimalToIntPartConverter : ConverterBase
     {
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            value == null ? "" : decimal.Truncate(System.Convert.ToDecimal(value)).ToString("N0", Italiano);
+            value == null ? "" : decimal.Truncate(System.Convert.ToDecimal(value)).ToString("N0", Traduzioni.Italiano);
     }
 
     /// <summary>The cents of an amount, two digits: 50 for 12,50.</summary>
@@ -83,7 +82,7 @@ namespace Garvonia.Converters
     public class DescriptionToInitialConverter : ConverterBase
     {
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            (value as string)?.Trim() is string testo && testo.Length > 0 ? char.ToUpper(testo[0], Italiano).ToString() : "";
+            (value as string)?.Trim() is string testo && testo.Length > 0 ? char.ToUpper(testo[0], Traduzioni.Italiano).ToString() : "";
     }
 
     /// <summary>Formats a date (DateTimeOffset or DateTime) with an Italian pattern.</summary>
@@ -93,8 +92,8 @@ namespace Garvonia.Converters
 
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value switch
         {
-            DateTimeOffset data => data.ToString(Formato, Italiano),
-            DateTime data => data.ToString(Formato, Italiano),
+            DateTimeOffset data => data.ToString(Formato, Traduzioni.Italiano),
+            DateTime data => data.ToString(Formato, Traduzioni.Italiano),
             _ => ""
         };
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,6 +9,9 @@ namespace Garvonia.Helpers
     /// <summary>The app's strings (Resources/AppResources.resx, Italian).</summary>
     public static class Traduzioni
     {
+        /// <summary>The culture of the app's money, numbers and dates.</summary>
+        public static readonly CultureInfo Italiano = new CultureInfo("it-IT");
+
         static readonly ResourceManager Risorse = new ResourceManager("Garvonia.Resources.AppResources", typeof(Traduzioni).Assembly);
 
         /// <summary>The string of that key; the key itself when it has none.</summary>

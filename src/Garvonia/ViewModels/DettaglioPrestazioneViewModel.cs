@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Garvonia.Helpers;
 using Garvonia.Models;
@@ -27,10 +26,9 @@ namespace Garvonia.ViewModels
             {
                 if (_prestazione == null)
                     return null;
-                var italiano = new CultureInfo("it-IT");
-                var prezzo = _prestazione.Prezzo.ToString("N2", italiano);
+                var prezzo = _prestazione.Prezzo.ToString("N2", Traduzioni.Italiano);
                 if (_prestazione.IsVisiblePrezzoIntervallo)
-                    return $"{Traduzioni.Get("Da")} {prezzo} € {Traduzioni.Get("A")} {_prestazione.PrezzoMax.ToString("N2", italiano)}";
+                    return $"{Traduzioni.Get("Da")} {prezzo} € {Traduzioni.Get("A")} {_prestazione.PrezzoMax.ToString("N2", Traduzioni.Italiano)}";
                 return _prestazione.IsVisiblePrezzoApartireDa ? $"{Traduzioni.Get("Da")} {prezzo}" : prezzo;
             }
         }

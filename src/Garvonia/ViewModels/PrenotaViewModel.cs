@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Garvonia.Helpers;
@@ -74,7 +73,7 @@ namespace Garvonia.ViewModels
         public string TestoAvanti => Traduzioni.Get("Avanti");
 
         /// <summary>How many services, their minutes and their price, e.g. "2 servizi · 45 min. · 32,00 €".</summary>
-        public string TestoAvantiDettaglio => string.Format(new CultureInfo("it-IT"), Traduzioni.Get("DettaglioScelta"),
+        public string TestoAvantiDettaglio => string.Format(Traduzioni.Italiano, Traduzioni.Get("DettaglioScelta"),
             Scelte.Count, Scelte.Sum(p => p.NMinuti), Scelte.Sum(p => p.Prezzo));
 
         public DelegateCommand<Prestazione> SelectItemCommand { get; }

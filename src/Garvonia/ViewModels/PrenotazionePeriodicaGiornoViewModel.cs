@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Garvonia.Helpers;
 using Garvonia.Models;
@@ -50,10 +49,9 @@ namespace Garvonia.ViewModels
             if (!parameters.ContainsKey("Prestazioni"))
                 return;
             _prestazioni = parameters.GetValue<List<Prestazione>>("Prestazioni");
-            var italiano = new CultureInfo("it-IT");
             await Esegui(async () => ListaGiorniDaVisualizzare = (await Api.GetNegozio(Settings.IdNegozio)).Orari
                 .OrderBy(o => ((int)o.Giorno + 6) % 7)
-                .Select(o => new Giorno { Valore = o.Giorno, Descrizione = italiano.TextInfo.ToTitleCase(italiano.DateTimeFormat.GetDayName(o.Giorno)) })
+                .Select(o => new Giorno { Valore = o.Giorno, Descrizione = Traduzioni.Italiano.TextInfo.ToTitleCase(Traduzioni.Italiano.DateTimeFormat.GetDayName(o.Giorno)) })
                 .ToList());
         }
     }
